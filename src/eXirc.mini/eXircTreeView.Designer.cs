@@ -1,0 +1,41 @@
+namespace BrideLin.Common.Components {
+  partial class eXircTreeview {
+    /// <summary> 
+    /// Required designer variable.
+    /// </summary>
+    private System.ComponentModel.IContainer components = null;
+
+    /// <summary> 
+    /// Clean up any resources being used.
+    /// </summary>
+    /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing && (components != null)) {
+        components.Dispose();
+      }
+      base.Dispose(disposing);
+    }
+
+    #region Component Designer generated code
+
+    /// <summary> 
+    /// Required method for Designer support - do not modify 
+    /// the contents of this method with the code editor.
+    /// </summary>
+    private void InitializeComponent() {
+			this.SuspendLayout();
+			// 
+			// eXircTreeview
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.MinimumSize = new System.Drawing.Size(24, 0);
+			this.Name = "eXircTreeview";
+			this.Size = new System.Drawing.Size(313, 729);
+			this.ResumeLayout(false);
+    }
+
+    #endregion
+  }
+}
