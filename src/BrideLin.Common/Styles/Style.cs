@@ -5,6 +5,7 @@ using System.Xml;
 using System.IO;
 using System.Globalization;
 using BrideLin.Common.IRC;
+using Formatting = BrideLin.Common.IRC.Formatting;
 
 namespace BrideLin.Common.Styles
 {

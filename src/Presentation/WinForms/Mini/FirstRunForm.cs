@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using BrideLin.Common;
+using BrideLin.Resources;
 
 namespace BrideLin.eXircMini{
 public class FirstRunForm : Form{

@@ -1,0 +1,10 @@
+using NUnit.Framework;
+namespace BrideLin.Tests
+{
+    [TestFixture]
+    public class SmokeTests
+    {
+        [Test]
+        public void Runs() { Assert.Pass(); }
+    }
+}
