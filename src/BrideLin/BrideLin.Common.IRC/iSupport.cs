@@ -710,16 +710,16 @@ namespace BrideLin.Common.IRC
         [NUnit.Framework.Test]
         public void TestModePriority()
         {
-            NUnit.Framework.Assert.AreEqual(0u, isupport.ModePriority("q"));
-            NUnit.Framework.Assert.AreEqual(4u, isupport.ModePriority("v"));
-            NUnit.Framework.Assert.Greater(isupport.ModePriority("h"), isupport.ModePriority("o"));
-            NUnit.Framework.Assert.Greater(isupport.ModePriority(""), isupport.ModePriority("h"));
-            NUnit.Framework.Assert.Greater(isupport.ModePriority(""), isupport.ModePriority("x"));
-            NUnit.Framework.Assert.Greater(isupport.ModePriority("x"), isupport.ModePriority("h"));
+            NUnit.Framework.Assert.AreEqual(UInt32.MaxValue, isupport.ModePriority("q"));
+            NUnit.Framework.Assert.AreEqual(UInt32.MaxValue - 4u, isupport.ModePriority("v"));
+            NUnit.Framework.Assert.Less(isupport.ModePriority("h"), isupport.ModePriority("o"));
+            NUnit.Framework.Assert.Less(isupport.ModePriority(""), isupport.ModePriority("h"));
+            NUnit.Framework.Assert.Less(isupport.ModePriority(""), isupport.ModePriority("x"));
+            NUnit.Framework.Assert.Less(isupport.ModePriority("x"), isupport.ModePriority("h"));
             NUnit.Framework.Assert.AreNotEqual(isupport.ModePriority("x"), isupport.ModePriority("y"));
-            NUnit.Framework.Assert.Greater(isupport.ModePriority(" "), isupport.ModePriority("x"));
-            NUnit.Framework.Assert.Greater(isupport.ModePriority("\x02"), isupport.ModePriority("x"));
-            NUnit.Framework.Assert.Greater(isupport.ModePriority("ß"), isupport.ModePriority("x"));
+            NUnit.Framework.Assert.Less(isupport.ModePriority(" "), isupport.ModePriority("x"));
+            NUnit.Framework.Assert.Less(isupport.ModePriority("\x02"), isupport.ModePriority("x"));
+            NUnit.Framework.Assert.Less(isupport.ModePriority("ß"), isupport.ModePriority("x"));
         }
 
         [NUnit.Framework.Test]
