@@ -111,6 +111,8 @@ namespace BrideLin.Common.Components
                 // Sort the nicks
                 AssignedChannel.Nicks.Sort(compareNicks);
 
+                // Mono keeps the list's old position (out of range once the list shrank) unless refreshed
+                ((CurrencyManager)BindingContext[AssignedChannel.Nicks]).Refresh();
                 DataSource = AssignedChannel.Nicks;
             }
             finally

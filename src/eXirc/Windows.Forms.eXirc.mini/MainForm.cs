@@ -380,7 +380,7 @@ namespace BrideLin.eXircMini
 		#region Buttons / UI
 		private void QuitToolStripMenuItemClick(object sender, EventArgs e)
 		{
-			Application.Exit();
+			Close();
 		}
 
 		private void UxConnectToolButtonClick(object sender, EventArgs e)

@@ -493,7 +493,7 @@ namespace BrideLin.Common.IRC {
 								// Channel message
 								if(message.StartsWith(((char)1).ToString())) {
 									// Action or CTCP message
-									if(message.StartsWith("\x01ACTION")) {
+									if(message.StartsWith("\u0001ACTION")) {
 										if(message[message.Length - 1] == 1)
 											fireChannelAction(message.Substring(8, message.Length - 9), _messagePrefix, _messageTokens[1]);
 										else
@@ -515,7 +515,7 @@ namespace BrideLin.Common.IRC {
 								// Private message
 								if(message.StartsWith(((char)1).ToString())) {
 									// Action or CTCP message
-									if(message.StartsWith("\x01ACTION")) {
+									if(message.StartsWith("\u0001ACTION")) {
 										if(message[message.Length - 1] == 1)
 											fireQueryAction(message.Substring(8, message.Length - 9), _messagePrefix);
 										else
@@ -579,7 +579,7 @@ namespace BrideLin.Common.IRC {
 						break;
 					case "INVITE":
 						if(_inviteEvent != null) {
-							_inviteEvent(this, new IrcJoinEventArgs(_messageTokens[1], _messageTokens[2]));
+							_inviteEvent(this, new IrcJoinEventArgs(_messagePrefix, _messageTokens[2]));
 						}
 						isUnknownEvent = false;
 						break;
@@ -668,10 +668,12 @@ namespace BrideLin.Common.IRC {
 				}
 				// Add the names to the list
 				else if(_messageNumeric == Numerics.RPL_NAMREPLY) {
+					isUnknownEvent = false;
 					_namesList.AddRange(_messageTokens[4].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 				}
 				// End of names list
 				else if(_messageNumeric == Numerics.RPL_ENDOFNAMES) {
+					isUnknownEvent = false;
 					string[] theNames = new string[_namesList.Count];
 					_namesList.CopyTo(theNames, 0);
 
