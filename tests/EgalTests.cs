@@ -206,6 +206,24 @@ namespace BrideLin.Tests
         }
 
         [Test]
+        public void ClosingAChannelWindowPartsButClosingTheMainWindowLeavesTheQuitToIt()
+        {
+            Egal.EgalChannel closedAlone = joinTest();
+            closedAlone.Window.Close();
+            Egal.EgalChannel closedWithMain = joinTest();
+            _mainForm.Close();
+            Application.DoEvents();
+            foreach (Egal.EgalChannel chan in new[] { closedAlone, closedWithMain })
+            {
+                StyleManager.Instance.StyleChanged -= chan.Window.OnStyleChanged;
+                StyleManager.Instance.StyleChanged -= chan.Window.uxNickList.OnStyleChanged;
+            }
+
+            Assert.AreEqual(new[] { "PART :#test" }, _sent.Where(line => line.StartsWith("PART")));
+            Assert.IsEmpty(_egal.Channels);
+        }
+
+        [Test]
         public void DebugWindowListsRawLines()
         {
             type(statusWindow, statusWindow.uxInputBox, "/debug");

@@ -48,6 +48,8 @@ namespace BrideLin.Common.Forms
         private List<EgalQuery> _queries = new List<EgalQuery>();
         private Image _logo;
         private string _logoTargetUrl;
+        /// <summary>Whether the window closing now closes with the main window (then the quit, not a part, leaves its channel).</summary>
+        private bool _closingWithMainForm;
         #endregion
 
         #region Public Member
@@ -251,6 +253,7 @@ namespace BrideLin.Common.Forms
         {
             chatBox.MaxLines = Settings.Chat.MaxChatLines;
             inputBox.EnterEvent += onInputEnter;
+            window.FormClosing += (sender, e) => _closingWithMainForm = e.CloseReason == CloseReason.MdiFormClosing;
             window.FormClosed += onWindowClosed;
             window.Show();
         }
@@ -293,12 +296,12 @@ namespace BrideLin.Common.Forms
         }
 
         /// <summary>
-        /// A closed channel window parts the channel; every closed window leaves its node.
+        /// A channel window closed by itself parts the channel; every closed window leaves its node.
         /// </summary>
         private void onWindowClosed(object sender, FormClosedEventArgs e)
         {
             EgalChannel chan = Channels.Find(c => c.Window == sender);
-            if (chan != null && chan.InChannel) IrcSession.Part(chan.Channel.PrefixedName);
+            if (chan != null && chan.InChannel && !_closingWithMainForm) IrcSession.Part(chan.Channel.PrefixedName);
             Channels.Remove(chan);
             _queries.RemoveAll(q => q.Window == sender);
             if (sender == _debugWindow) _debugWindow = null;
