@@ -54,17 +54,22 @@ namespace BrideLin.Tests
         [TearDown]
         public void TearDown()
         {
-            // Channel windows and nick lists never leave StyleChanged: keep other tests' styles off them.
-            foreach (Egal.EgalChannel chan in _egal.Channels)
-            {
-                StyleManager.Instance.StyleChanged -= chan.Window.OnStyleChanged;
-                StyleManager.Instance.StyleChanged -= chan.Window.uxNickList.OnStyleChanged;
-            }
+            leaveStyleChanged(_egal.Channels);
             _egal.IrcSession.Quit("bye");
             _egal.IrcSession.Disconnect(false);
             _mainForm.Dispose();
             StyleManager.Instance.CurrentStyle = null;
             Directory.Delete(_folder, true);
+        }
+
+        /// <summary>Channel windows and nick lists never leave StyleChanged: keep other tests' styles off them.</summary>
+        private static void leaveStyleChanged(IEnumerable<Egal.EgalChannel> channels)
+        {
+            foreach (Egal.EgalChannel chan in channels)
+            {
+                StyleManager.Instance.StyleChanged -= chan.Window.OnStyleChanged;
+                StyleManager.Instance.StyleChanged -= chan.Window.uxNickList.OnStyleChanged;
+            }
         }
 
         private void receive(params string[] lines)
@@ -213,11 +218,7 @@ namespace BrideLin.Tests
             Egal.EgalChannel closedWithMain = joinTest();
             _mainForm.Close();
             Application.DoEvents();
-            foreach (Egal.EgalChannel chan in new[] { closedAlone, closedWithMain })
-            {
-                StyleManager.Instance.StyleChanged -= chan.Window.OnStyleChanged;
-                StyleManager.Instance.StyleChanged -= chan.Window.uxNickList.OnStyleChanged;
-            }
+            leaveStyleChanged(new[] { closedAlone, closedWithMain });
 
             Assert.AreEqual(new[] { "PART :#test" }, _sent.Where(line => line.StartsWith("PART")));
             Assert.IsEmpty(_egal.Channels);
