@@ -101,9 +101,10 @@ namespace BrideLin.Common.Components
             if (StyleManager.Instance.IsStyleLoaded) OnStyleChanged(this);
         }
 
-        ~IrcInputBox()
+        protected override void Dispose(bool disposing)
         {
             StyleManager.Instance.StyleChanged -= new StyleManager.StyleChangedEventHandler(OnStyleChanged);
+            base.Dispose(disposing);
         }
 
         private string getStringAtCursor()

@@ -94,9 +94,10 @@ namespace BrideLin.Common.Components
             if (StyleManager.Instance.IsStyleLoaded) OnStyleChanged(this);
         }
 
-        ~IrcNickListBox()
+        protected override void Dispose(bool disposing)
         {
             StyleManager.Instance.StyleChanged -= new StyleManager.StyleChangedEventHandler(OnStyleChanged);
+            base.Dispose(disposing);
         }
 
         /// <summary>

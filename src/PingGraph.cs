@@ -98,7 +98,7 @@ namespace BrideLin.Common.Components
         public UInt32 GetMaxInRange(int Range)
         {
             UInt32 _max = 0;
-            for (int i = Range; i >= 0; i--)
+            for (int i = Range - 1; i >= 0; i--)
             {
                 if (PingList[PingList.Count - i - 1] > _max)
                 {
@@ -117,7 +117,7 @@ namespace BrideLin.Common.Components
         public UInt32 GetMinInRange(int Range)
         {
             UInt32 _min = UInt32.MaxValue;
-            for (int i = Range; i >= 0; i--)
+            for (int i = Range - 1; i >= 0; i--)
             {
                 if (PingList[PingList.Count - i - 1] < _min)
                 {

@@ -138,7 +138,7 @@ namespace BrideLin.Common.Components
 					}
 				}
 				else
-					tmpStringWidth = (int)graphics.MeasureString("<" + character + ">", _font, Point.Empty, _stringFormat).Width - clampedStringWidth;
+					tmpStringWidth = (int)graphics.MeasureString("<" + character + ">", bold ? _boldFont : _font, Point.Empty, _stringFormat).Width - clampedStringWidth;
 				length += tmpStringWidth;
 			}
 			return length;
@@ -184,11 +184,11 @@ namespace BrideLin.Common.Components
 					}
 				}
 				else
-					tmpStringWidth = (int)graphics.MeasureString("<" + character + ">", _font, Point.Empty, _stringFormat).Width - clampedStringWidth;
+					tmpStringWidth = (int)graphics.MeasureString("<" + character + ">", bold ? _boldFont : _font, Point.Empty, _stringFormat).Width - clampedStringWidth;
 
 				if (length + tmpStringWidth > maxWidth)
 				{
-					stringLength = i - 1;
+					stringLength = i;
 					return length;
 				}
 
@@ -247,7 +247,7 @@ namespace BrideLin.Common.Components
 					}
 				}
 				else
-					tmpCharWidth = (int)graphics.MeasureString("<" + character + ">", _font, Point.Empty, _stringFormat).Width - clampedStringWidth;
+					tmpCharWidth = (int)graphics.MeasureString("<" + character + ">", bold ? _boldFont : _font, Point.Empty, _stringFormat).Width - clampedStringWidth;
 				x += tmpCharWidth;
 			}
 		}

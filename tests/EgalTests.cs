@@ -54,22 +54,11 @@ namespace BrideLin.Tests
         [TearDown]
         public void TearDown()
         {
-            leaveStyleChanged(_egal.Channels);
             _egal.IrcSession.Quit("bye");
             _egal.IrcSession.Disconnect(false);
             _mainForm.Dispose();
             StyleManager.Instance.CurrentStyle = null;
             Directory.Delete(_folder, true);
-        }
-
-        /// <summary>Channel windows and nick lists never leave StyleChanged: keep other tests' styles off them.</summary>
-        private static void leaveStyleChanged(IEnumerable<Egal.EgalChannel> channels)
-        {
-            foreach (Egal.EgalChannel chan in channels)
-            {
-                StyleManager.Instance.StyleChanged -= chan.Window.OnStyleChanged;
-                StyleManager.Instance.StyleChanged -= chan.Window.uxNickList.OnStyleChanged;
-            }
         }
 
         private void receive(params string[] lines)
@@ -218,10 +207,16 @@ namespace BrideLin.Tests
             Egal.EgalChannel closedWithMain = joinTest();
             _mainForm.Close();
             Application.DoEvents();
-            leaveStyleChanged(new[] { closedAlone, closedWithMain });
 
             Assert.AreEqual(new[] { "PART :#test" }, _sent.Where(line => line.StartsWith("PART")));
             Assert.IsEmpty(_egal.Channels);
+            // Closed windows leave StyleChanged: a new style reaches none of their controls
+            StyleManager.Instance.CurrentStyle = new Style { InputBoxBackgroundColor = Color.Red, NickListBackgroundColor = Color.Red, SplitterColor = Color.Red };
+            foreach (ChannelWindow window in new[] { closedAlone.Window, closedWithMain.Window })
+            {
+                Assert.AreNotEqual(Color.Red, window.uxInputBox.BackColor);
+                Assert.AreNotEqual(Color.Red, window.uxNickList.BackColor);
+            }
         }
 
         [Test]

@@ -75,6 +75,24 @@ namespace BrideLin.Tests
         }
 
         [Test]
+        public void BoldRunsOfAnItalicFontMeasureWiderAndFittingCountsTheCharactersThatFit()
+        {
+            _box.Font = new Font("DejaVu Sans", 12f, FontStyle.Italic);
+            _box.AppendLine("\x02" + "WWWW\x02" + "WWWW");
+
+            List<TextStyle> runs = _box.Lines[0];
+            Assert.Greater(runs[0].Width, runs[1].Width);
+            using (Graphics g = _box.CreateGraphics())
+            {
+                int fitted;
+                TextDrawing.MeasureString(g, "WWWW", false, runs[1].Width / 2, out fitted);
+                Assert.AreEqual(2, fitted);
+                TextDrawing.MeasureString(g, "WWWW", false, 0, out fitted);
+                Assert.AreEqual(0, fitted);
+            }
+        }
+
+        [Test]
         public void ScrollToEndShowsTheLastLine()
         {
             for (int i = 1; i <= 100; i++)

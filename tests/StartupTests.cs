@@ -61,11 +61,6 @@ namespace BrideLin.Tests
         {
             StyleManager.Instance.StyleChanged -= (StyleManager.StyleChangedEventHandler)Delegate.CreateDelegate(typeof(StyleManager.StyleChangedEventHandler), _mainForm, "onStyleChanged");
             egal.IrcSession.Disconnect(false);
-            foreach (Egal.EgalChannel chan in egal.Channels)
-            {
-                StyleManager.Instance.StyleChanged -= chan.Window.OnStyleChanged;
-                StyleManager.Instance.StyleChanged -= chan.Window.uxNickList.OnStyleChanged;
-            }
             foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
                 form.Dispose();
             File.Delete(Path.Combine(_cacheFolder, "Community.xml"));

@@ -63,7 +63,7 @@ namespace BrideLin.Common.Components
 			eXircTreeview tree = (((eXircTreeview)this.Tag));
 			if (e.Button == MouseButtons.Left)
 			{
-				if (tree.ClientRectangle.IntersectsWith(new Rectangle(e.Location, new Size(1, 1))))
+				if (tree.ClientRectangle.IntersectsWith(new Rectangle(tree.PointToClient(this.PointToScreen(e.Location)), new Size(1, 1))))
 				{
 					Point p = this.PointToScreen(e.Location);
 					MouseEventArgs ev = new MouseEventArgs(MouseButtons.None, e.Clicks, p.X, p.Y, e.Delta);

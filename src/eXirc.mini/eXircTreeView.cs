@@ -289,10 +289,11 @@ namespace BrideLin.Common.Components {
       set
       {
         Int32 index = 0;
-        foreach (eXircTreeNode n in _rootNodes) {
+        foreach (eXircTreeNode n in _rootNodes.ToArray()) {
           if (n.Text == Text) _rootNodes[index] = value;
           index++;
         }
+        UpdateAllNodes();
       }
     }
 
@@ -448,8 +449,8 @@ namespace BrideLin.Common.Components {
     }
     private void setSelectedNode(eXircTreeNode Node) {
 
-      if (_selected != null) _selected.Selected = false;
       if (Node == _selected) return;
+      if (_selected != null) _selected.Selected = false;
       if (Node == null)
         if (_visibleNodes.Count>0)
           Node = _visibleNodes[0];
@@ -731,6 +732,7 @@ namespace BrideLin.Common.Components {
     }
 
     protected override void OnResize(EventArgs e) {
+      if (BackgroundImage != null) UpdateBackGroundImageTemplate();
       Invalidate();
       base.OnResize(e);
     }
@@ -792,6 +794,7 @@ namespace BrideLin.Common.Components {
       // Resetting Uncoupling Variables
       _itemUnCoupled = false;
       _unCoupledNode = null;
+      UpdateAllNodes();
       Invalidate();
     }
 

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using BrideLin.Common.Components;
+using BrideLin.Common.Styles;
 
 namespace BrideLin.Common.Forms
 {
@@ -28,6 +29,7 @@ namespace BrideLin.Common.Forms
     {
       if (disposing)
       {
+        StyleManager.Instance.StyleChanged -= new StyleManager.StyleChangedEventHandler(OnStyleChanged);
         if (components != null)
         {
           components.Dispose();

@@ -713,7 +713,7 @@ namespace BrideLin.Common.Components
                 }
                 else
                 {
-
+                    spc += this.textLength + eXircTreeview.HorizontalItemDistance;
                     if (_customArea.Count != 0)
                     {
                         List<int> keys = new List<int>(_customArea.Keys);
