@@ -76,6 +76,14 @@ namespace BrideLin.Tests
             Application.DoEvents();
         }
 
+        /// <summary>Turns the mouse wheel one notch up with the cursor at the given screen point.</summary>
+        internal static void wheel(Form window, Point cursor)
+        {
+            Cursor.Position = cursor;
+            Message m = Message.Create(window.Handle, 0x020A, (IntPtr)(120 << 16), IntPtr.Zero);
+            window.WindowTarget.OnMessage(ref m);
+        }
+
         private ChatWindow statusWindow
         {
             get { return (ChatWindow)_egal.TreeNode.Tag; }
@@ -162,12 +170,14 @@ namespace BrideLin.Tests
         }
 
         [Test]
-        public void JoinWithoutTargetAndMsgWithoutTextShowErrors()
+        public void JoinWithoutTargetMsgWithoutTextAndBlankCommandShowErrors()
         {
             type(statusWindow, statusWindow.uxInputBox, "/join");
             type(statusWindow, statusWindow.uxInputBox, "/msg bob");
+            type(statusWindow, statusWindow.uxInputBox, "/ ");
 
-            Assert.That(textOf(statusWindow.uxIrcChatBox), Does.EndWith("Error No target specified.\nError No text specified."));
+            Assert.That(textOf(statusWindow.uxIrcChatBox), Does.EndWith("Error No target specified.\nError No text specified.\nError Unknown command: "));
+            Assert.IsFalse(new ScriptEngine(_egal).Process("   ").FoundCommand);
         }
 
         [Test]
@@ -217,6 +227,22 @@ namespace BrideLin.Tests
                 Assert.AreNotEqual(Color.Red, window.uxInputBox.BackColor);
                 Assert.AreNotEqual(Color.Red, window.uxNickList.BackColor);
             }
+        }
+
+        [Test]
+        public void WheelScrollsTheChatBoxOnlyOverIt()
+        {
+            Egal.EgalChannel chan = joinTest();
+            for (int i = 0; i < 100; i++)
+                receive(":bob!u@h PRIVMSG #test :line " + i);
+            IrcChatBox chatBox = chan.Window.uxIrcChatBox;
+            int scrolled = chatBox.AutoScrollPosition.Y;
+
+            wheel(chan.Window, chan.Window.PointToScreen(new Point(5, 20)));
+            Assert.AreEqual(scrolled, chatBox.AutoScrollPosition.Y);
+
+            wheel(chan.Window, chatBox.PointToScreen(new Point(5, 20)));
+            Assert.Greater(chatBox.AutoScrollPosition.Y, scrolled);
         }
 
         [Test]

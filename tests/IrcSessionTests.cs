@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BrideLin.Common.IRC;
 using NUnit.Framework;
 
@@ -56,6 +57,23 @@ namespace BrideLin.Tests
             Assert.AreEqual("1 day 1 hour 1 minute 1 second", replies["Idle"]);
             DateTime connected = new DateTime(2001, 9, 9, 1, 46, 40, DateTimeKind.Utc);
             Assert.AreEqual(connected.ToShortDateString() + " - " + connected.ToLongTimeString(), replies["Connected"]);
+        }
+
+        [Test]
+        public void TimeIsConvertedBetweenTimeZones()
+        {
+            Assert.AreEqual(new DateTime(2020, 1, 1, 11, 0, 0), IrcSession.ConvertDateTime2AnotherTimezone(new DateTime(2020, 1, 1, 12, 0, 0), 2, 1));
+        }
+
+        [Test]
+        public void NicksKnownByShortNameCloneAndSortByIt()
+        {
+            List<Nick> nicks = new List<Nick> { new Nick(_session, "carol"), new Nick(_session, "alice!a@h"), new Nick(_session, "bob") };
+
+            nicks.Sort();
+
+            Assert.AreEqual(new[] { "alice", "bob", "carol" }, nicks.Select(n => n.Short));
+            Assert.AreEqual("bob", ((Nick)nicks[1].Clone()).Short);
         }
     }
 }

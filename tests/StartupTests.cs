@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -6,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using BrideLin.Common.Components;
 using BrideLin.Common.Forms;
 using BrideLin.Common.Styles;
 using BrideLin.eXircMini;
@@ -87,6 +89,21 @@ namespace BrideLin.Tests
             Assert.AreEqual("127.0.0.1", egal.IrcSession.Servers[0].Address);
             Assert.AreEqual(IrcPort, egal.IrcSession.Servers[0].Port);
             CollectionAssert.AreEqual(new[] { "#lobby", "#help" }, egal.IrcSession.AutoJoinChannels);
+        }
+
+        [Test]
+        public void WheelScrollsTheTreeOnlyOverIt()
+        {
+            eXircTreeNode status = egal.TreeNode;
+            int top = status.Y;
+
+            EgalTests.wheel(_mainForm, _mainForm.PointToScreen(new Point(5, 5)));
+            Application.DoEvents();
+            Assert.AreEqual(top, status.Y);
+
+            EgalTests.wheel(_mainForm, status.eXircTreeview.PointToScreen(new Point(5, 5)));
+            Application.DoEvents();
+            Assert.AreNotEqual(top, status.Y);
         }
 
         [Test]

@@ -80,11 +80,11 @@ namespace BrideLin.Common.IRC
     /// <returns></returns>
     public ScriptError Process(string commandLine, List<string> stackTrace, out bool haltdef)
     {
-      if (string.IsNullOrEmpty(commandLine))
+      if (commandLine == null)
         throw new ArgumentNullException("commandLine");
 
       string[] split = commandLine.Split(new char[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-      string cmd = split[0].ToLowerInvariant();
+      string cmd = split.Length > 0 ? split[0].ToLowerInvariant() : "";
 
       string paramstring = "";
       string[] parameters = null;

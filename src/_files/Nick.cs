@@ -222,7 +222,7 @@ namespace BrideLin.Common.IRC
 
         public object Clone()
         {
-            Nick clonedNick = new Nick(_ircSession, _fullNick);
+            Nick clonedNick = new Nick(_ircSession, _fullNick != "" ? _fullNick : _shortNick);
             foreach (Channel loopChan in _channels)
                 clonedNick.Channels.Add(loopChan);
             return clonedNick;
@@ -234,7 +234,7 @@ namespace BrideLin.Common.IRC
 
         public int CompareTo(object obj)
         {
-            return _fullNick.CompareTo((obj as Nick).Full);
+            return _shortNick.CompareTo((obj as Nick).Short);
         }
 
         #endregion

@@ -492,6 +492,7 @@ namespace BrideLin.Common.Styles
 									iconImageStream.WriteByte(Convert.ToByte(iconItem));
 								}
 
+								iconImageStream.Position = 0;
 								_treeViewIcons[iconName] = Image.FromStream(iconImageStream);
 							}
 						}
@@ -527,6 +528,7 @@ namespace BrideLin.Common.Styles
 									iconImageStream.WriteByte(Convert.ToByte(iconItem));
 								}
 
+								iconImageStream.Position = 0;
 								_toolbarIcons[iconName] = Image.FromStream(iconImageStream);
 							}
 						}

@@ -163,7 +163,7 @@ namespace BrideLin.Common.Forms
     protected override void OnMouseWheel(MouseEventArgs e)
     {
       Rectangle location = new Rectangle(
-        this.PointToScreen(uxIrcChatBox.ClientRectangle.Location),
+        uxIrcChatBox.PointToScreen(uxIrcChatBox.ClientRectangle.Location),
         uxIrcChatBox.ClientSize);
 
       if (location.IntersectsWith(

@@ -538,7 +538,7 @@ namespace BrideLin.eXircMini
 		[EditorBrowsable]
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			Rectangle _rect = new Rectangle(PointToScreen(uxTreeView.ClientRectangle.Location), uxTreeView.ClientSize);
+			Rectangle _rect = new Rectangle(uxTreeView.PointToScreen(uxTreeView.ClientRectangle.Location), uxTreeView.ClientSize);
 			if (_rect.IntersectsWith(new Rectangle(Cursor.Position, Cursor.Size)))
 				if (!uxTreeView.Focused)
 				{

@@ -331,7 +331,7 @@ namespace BrideLin.Common.Forms
         {
             return delegate(object sender, T e)
             {
-                if (!_mainForm.InvokeRequired)
+                if (_mainForm.IsHandleCreated && !_mainForm.InvokeRequired)
                     handler(e);
                 else if (_mainForm.IsHandleCreated)
                     _mainForm.Invoke((MethodInvoker)delegate { handler(e); });

@@ -788,7 +788,7 @@ namespace BrideLin.Common.IRC {
         /// <param name="targetUtcOffset">The target UTC offset</param>
         /// <returns>DateTime with the time difference between the source and target time zone applied</returns>
         public static DateTime ConvertDateTime2AnotherTimezone(DateTime sourceDate, int sourceUtcOffset, int targetUtcOffset) {
-            DateTime sourceDateUTC = sourceDate.AddHours(sourceUtcOffset);
+            DateTime sourceDateUTC = sourceDate.AddHours(-sourceUtcOffset);
             DateTime targetDate = sourceDateUTC.AddHours(targetUtcOffset);
             return targetDate;
         }
