@@ -8,6 +8,7 @@ using BrideLin.Common.Components;
 using BrideLin.Common.Forms;
 using BrideLin.Common.IRC;
 using BrideLin.Common.Styles;
+using BrideLin.Resources;
 using NUnit.Framework;
 
 namespace BrideLin.Tests
@@ -80,8 +81,7 @@ namespace BrideLin.Tests
         internal static void wheel(Form window, Point cursor)
         {
             Cursor.Position = cursor;
-            Message m = Message.Create(window.Handle, 0x020A, (IntPtr)(120 << 16), IntPtr.Zero);
-            window.WindowTarget.OnMessage(ref m);
+            Win32.SendMessage(window.Handle, 0x020A, 120 << 16, 0);
         }
 
         private ChatWindow statusWindow

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BrideLin.Common;
 using BrideLin.Common.Components;
+using BrideLin.Resources;
 using NUnit.Framework;
 
 namespace BrideLin.Tests
@@ -60,8 +61,7 @@ namespace BrideLin.Tests
         public void NodeDraggedOutAndDroppedBackStaysInTheNodeList()
         {
             Point at = new Point(_lobby.X + 5, _lobby.Y + _lobby.Height / 2);
-            Message down = Message.Create(_tree.Handle, 0x0201, (System.IntPtr)1, (System.IntPtr)((at.Y << 16) | at.X));
-            _tree.WindowTarget.OnMessage(ref down);
+            Win32.SendMessage(_tree.Handle, 0x0201, 1, (at.Y << 16) | at.X);
 
             _tree.UnCouple(new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
             FloatingItem floating = Application.OpenForms.OfType<FloatingItem>().Single();
