@@ -221,7 +221,7 @@ namespace BrideLin.Common.IRC {
 			return false;
 		}
 		/// <summary>Emulates a connection completion to an IRC server.</summary>
-		/// <remarks>Causes IrcSession.ConnectStatus invents to be emitted. Won't be able to receive IRC data until the <a href="IrcSession.html#SimulateReceive">IrcSession.SimulateReceive()</a> method is being used.</remarks>
+		/// <remarks>Causes IrcSession.ConnectState events to be emitted. Won't be able to receive IRC data until the <a href="IrcSession.html#SimulateReceive">IrcSession.SimulateReceive()</a> method is being used.</remarks>
 		private void simulateConnect() {
 			fireConnectStateChanged(ConnectState.UsingDefaultInterface, "");
 			fireConnectStateChanged(ConnectState.ResolvingDns, "localhost");
@@ -308,31 +308,31 @@ namespace BrideLin.Common.IRC {
 					}
 
 					// Add received data to buffer and convert carriage returns to ASCII 10 (LFs)
-					string br = Strings.GetEncodedString(_sockReceiveBuffer, 0, recv);
-					br = br.Replace((Convert.ToChar(13)), Convert.ToChar(10)); // Convert config CRs to LFs
+					string receivedText = Strings.GetEncodedString(_sockReceiveBuffer, 0, recv);
+					receivedText = receivedText.Replace(Convert.ToChar(13), Convert.ToChar(10)); // Convert CRs to LFs
 
 					// Convert empty lines to '\n'
-					string dLF = '\n'.ToString() + '\n'.ToString();
-					while(br.IndexOf(dLF) >= 0)
-						br = br.Replace(dLF, '\n'.ToString());
+					string doubleLineFeed = '\n'.ToString() + '\n'.ToString();
+					while(receivedText.IndexOf(doubleLineFeed) >= 0)
+						receivedText = receivedText.Replace(doubleLineFeed, '\n'.ToString());
 
-					_receiveBuffer += br;
+					_receiveBuffer += receivedText;
 
 					// Any complete messages?
 					int terminatorPos = -1;
 					while((terminatorPos = _receiveBuffer.IndexOf('\n')) >= 0) {
 						// Complete message received
-						string command = String.Empty;
-						if(terminatorPos > 0) command = _receiveBuffer.Substring(0, terminatorPos);
+						string line = String.Empty;
+						if(terminatorPos > 0) line = _receiveBuffer.Substring(0, terminatorPos);
 						_receiveBuffer = _receiveBuffer.Remove(0, terminatorPos + 1);
-						if(terminatorPos > 0) handleEvent(command);
+						if(terminatorPos > 0) handleEvent(line);
 					}
 				} finally {
 						// Start receiving again
                         lock (_socketSync) {
                             if (_sock != null && _sock.Connected) {
                                 try {
-                                    _sock.BeginReceive(_sockReceiveBuffer, 0, RECEIVEBUFFERSIZE, SocketFlags.None, new AsyncCallback(receiveCallback), (Object)null);
+                                    _sock.BeginReceive(_sockReceiveBuffer, 0, RECEIVEBUFFERSIZE, SocketFlags.None, new AsyncCallback(receiveCallback), null);
                                 } catch (SocketException receiveSocketException) {
                                     fireError(IrcError.SocketError, receiveSocketException.ErrorCode.ToString(), receiveSocketException.Message, receiveSocketException, "");
                                     if (receiveSocketException.SocketErrorCode == SocketError.ConnectionAborted || receiveSocketException.SocketErrorCode == SocketError.Shutdown) {
@@ -910,7 +910,7 @@ namespace BrideLin.Common.IRC {
 					IPHostEntry ipEntry = Dns.GetHostEntry(Servers[0].Address);
 					bool found = false;
 					foreach(IPAddress theIp in ipEntry.AddressList) {
-						if(theIp.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) {
+						if(theIp.AddressFamily == AddressFamily.InterNetwork) {
 							_connectIp = theIp;
 							fireConnectStateChanged(ConnectState.DnsResolved, _serverAddress);
 							found = true;
@@ -926,7 +926,7 @@ namespace BrideLin.Common.IRC {
 
 			// Try to connect
 			if(_connectIp == null || _connectIp == IPAddress.None) return;
-			IPEndPoint ep = new IPEndPoint(_connectIp, (int)Servers[0].Port);
+			IPEndPoint ep = new IPEndPoint(_connectIp, Servers[0].Port);
 			try {
 				fireConnectStateChanged(ConnectState.Connecting, _serverAddress + ":" + Servers[0].Port.ToString());
 				// Async connect
@@ -955,12 +955,11 @@ namespace BrideLin.Common.IRC {
 					if(_sock != null && _sock.Connected) {
 						// Shutdown pending send operations
 						_sock.Shutdown(SocketShutdown.Send);
-						// Wait for socket to finish sending by attempting to ReceiveVolatile pending packets
+						// Wait for socket to finish sending by attempting to receive pending packets
 						// Note: We can't use SocketFlags.Partial or remote socket will throw connection
 						// reset exceptions (http://msdn2.microsoft.com/library/632604ty.aspx)
 						try {
-							int recvbytes = 0;
-							while((recvbytes = _sock.Receive(_sockReceiveBuffer, 0, RECEIVEBUFFERSIZE, SocketFlags.None)) > 0) ;
+							while(_sock.Receive(_sockReceiveBuffer, 0, RECEIVEBUFFERSIZE, SocketFlags.None) > 0) ;
 							if(_sock.Connected) _sock.Disconnect(false);
 						} catch { }
 						// Finish sockets
@@ -981,7 +980,7 @@ namespace BrideLin.Common.IRC {
 				} else {
 
 					_reconnectionThread = new Thread(() => {
-						long thisThread = Interlocked.Increment(ref _reconnectionThreadsActive);
+						Interlocked.Increment(ref _reconnectionThreadsActive);
 						Thread.Sleep(_autoReconnectDelay);
 						fireReconnecting();
 						Connect();
@@ -1011,7 +1010,7 @@ namespace BrideLin.Common.IRC {
 			string raw = "";
 			if(!IsChannel(target)) target = Nick.ExtractShort(target);
 			raw = "PRIVMSG " + target + " :";
-			int lenChannelName = raw.Length;
+			int prefixLength = raw.Length;
 			raw += message;
 			if(sizeExceededAction == SizeExceededActions.None) {
 				SendRaw(raw);
@@ -1024,7 +1023,7 @@ namespace BrideLin.Common.IRC {
 				if(raw.Length >= MaxMessageLength) {
 					while(raw.Length >= MaxMessageLength) {
 						SendRaw(raw.Substring(0, MaxMessageLength - 1));
-						message = message.Remove(0, MaxMessageLength - 1 - lenChannelName);
+						message = message.Remove(0, MaxMessageLength - 1 - prefixLength);
 						raw = string.Format("PRIVMSG {0} :{1}", target, message);
 					}
 					if(message.Length >= 0) SendRaw(raw);
@@ -1053,7 +1052,7 @@ namespace BrideLin.Common.IRC {
 			raw = "PRIVMSG " + target + " :" + ((char)1) + "ACTION ";
 
 			// Length of message NOT including end delimiters and message
-			int lenChannelName = raw.Length + 1;
+			int prefixLength = raw.Length + 1;
 			raw = raw + message + ((char)1); // Append message and end delimiter to command
 
 			if(sizeExceededAction == SizeExceededActions.None) {
@@ -1068,7 +1067,7 @@ namespace BrideLin.Common.IRC {
 					// Keep sending the leading part until the rest of the message is short enough
 					while(raw.Length >= MaxMessageLength) {
 						SendRaw(raw.Substring(0, MaxMessageLength - 2) + ((char)1));
-						message = message.Remove(0, MaxMessageLength - 2 - lenChannelName);
+						message = message.Remove(0, MaxMessageLength - 2 - prefixLength);
 						raw = "PRIVMSG " + target + " :" + ((char)1) + "ACTION " + message + ((char)1);
 					}
 					if(message.Length >= 0) SendRaw(raw);

@@ -122,7 +122,7 @@ namespace BrideLin.Common.IRC {
 			string raw = "";
 			if(!IsChannel(target)) target = Nick.ExtractShort(target);
 			raw = "NOTICE " + target + " :";
-			int lenChannelName = raw.Length;
+			int prefixLength = raw.Length;
 			raw += message;
 			if(sizeExceededAction == SizeExceededActions.None) {
 				SendRaw(raw);
@@ -135,7 +135,7 @@ namespace BrideLin.Common.IRC {
 				if(raw.Length >= MaxMessageLength) {
 					while(raw.Length >= MaxMessageLength) {
 						SendRaw(raw.Substring(0, MaxMessageLength - 1));
-						message = message.Remove(0, MaxMessageLength - 1 - lenChannelName);
+						message = message.Remove(0, MaxMessageLength - 1 - prefixLength);
 						raw = string.Format("NOTICE {0} :{1}", target, message);
 					}
 					if(message.Length >= 0) SendRaw(raw);

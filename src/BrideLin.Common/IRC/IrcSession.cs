@@ -22,7 +22,7 @@ namespace BrideLin.Common.IRC {
 		public const int RECEIVEBUFFERSIZE = 2048;
 		/// <summary>Maximum timeout in milliseconds to wait when receiving new data.</summary>
 		public const int RECEIVETIMEOUT = 500;
-		/// <summary>Interval in milliseconds to send ping pings in.</summary>
+		/// <summary>Interval in milliseconds to send pings in.</summary>
 		public const int PINGINTERVAL = 5000;
 		/// <summary>Maximum size of socket receive buffer - one megabyte</summary>
 		public const int MAXBUFFER = 1024000;
@@ -76,7 +76,7 @@ namespace BrideLin.Common.IRC {
 			ReceiveBufferOverflow,
 			/// <summary>Socket error.</summary>
 			SocketError,
-			/// <summary>Couldn't get a response to a ping ping.</summary>
+			/// <summary>Couldn't get a response to a ping.</summary>
 			PingTimeout
 		}
 
@@ -316,7 +316,7 @@ namespace BrideLin.Common.IRC {
 		}
 
 		protected virtual void fireDisconnected(SocketError sockErr, string message) {
-			fireConnectStateChanged(ConnectState.Disconnected, (((int)sockErr)!=0) ? "ERROR" : "");
+			fireConnectStateChanged(ConnectState.Disconnected, (sockErr != SocketError.Success) ? "ERROR" : "");
 
 			if(_disconnectedEvent != null) {
 				_disconnectedEvent(this, new IrcDisconnectedEventArgs(sockErr, message));
@@ -499,7 +499,7 @@ namespace BrideLin.Common.IRC {
 		}
 
 		/// <summary>
-		/// This event is raised whenever somebodyre quits the IRC network.
+		/// This event is raised whenever somebody quits the IRC network.
 		/// </summary>
 		public event EventHandler<IrcQuitEventArgs> UserQuit {
 			add { _userQuitEvent += value; }
@@ -725,7 +725,7 @@ namespace BrideLin.Common.IRC {
 			get { return _realName; }
 			set { _realName = value; }
 		}
-		/// <summary>True if current state is between IrcSession.ConnectStatus.Connected and IrcSession.ConnectStatus.CanSendCommands</summary>
+		/// <summary>True if current state is between IrcSession.ConnectState.Connected and IrcSession.ConnectState.CanSendCommands</summary>
 		public bool Connected {
 			get { return _connected; }
 			set {
@@ -745,7 +745,7 @@ namespace BrideLin.Common.IRC {
 				_simulation = value;
 			}
 		}
-		/// <summary>Current overall connectivity state, from <a href="IrcSession.html#ConnectState">IrcSession.ConnectStatus</a>.</summary>
+		/// <summary>Current overall connectivity state, from <a href="IrcSession.html#ConnectState">IrcSession.ConnectState</a>.</summary>
 		public ConnectState ConnectionState {
 			get { return _connectionState; }
 		}
