@@ -160,12 +160,12 @@ namespace BrideLin.Common.IRC
 
         public bool NickInChannel(Nick searchNick)
         {
-            return (findNick( searchNick.Short ) == null)? false : true;
+            return findNick( searchNick.Short ) != null;
         }
 
         public bool NickInChannel(string shortNick)
 		{
-			return (findNick( shortNick) == null) ? false : true;
+			return findNick( shortNick) != null;
 		}
 
         public void JoinNick(Nick joinNick, string modePrefixes)
@@ -318,37 +318,37 @@ namespace BrideLin.Common.IRC
 		{
 			switch(ircColorCode) 
 			{
-                case (byte)0:
+                case 0:
                     return Color.White;
-                case (byte)1:
+                case 1:
                     return Color.Black;
-                case (byte)2:
+                case 2:
                     return Color.FromArgb(0, 30, 130);
-                case (byte)3:
+                case 3:
                     return Color.DarkGreen;
-                case (byte)4:
+                case 4:
                     return Color.Red;
-                case (byte)5:
+                case 5:
                     return Color.Maroon;
-                case (byte)6:
+                case 6:
                     return Color.DarkOrchid;
-                case (byte)7:
+                case 7:
                     return Color.DarkOrange;
-                case (byte)8:
+                case 8:
                     return Color.Yellow;
-                case (byte)9:
+                case 9:
                     return Color.Lime;
-                case (byte)10:
+                case 10:
                     return Color.Teal;
-                case (byte)11:
+                case 11:
                     return Color.Cyan;
-                case (byte)12:
+                case 12:
                     return Color.FromArgb(0, 70, 255); 
-                case (byte)13:
+                case 13:
                     return Color.HotPink;
-                case (byte)14:
+                case 14:
                     return Color.Gray;
-                case (byte)15:
+                case 15:
                     return Color.LightGray;
                 default:
                     return Color.Empty;

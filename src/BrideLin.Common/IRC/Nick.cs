@@ -177,7 +177,7 @@ namespace BrideLin.Common.IRC
         // subroutine to join a channel, adds it to join list and calls the IrcChannel object's JoinNick sub
         public void JoinChannel(Channel joinChannel, string modePrefixes)
         {
-            if ((_channels.IndexOf(joinChannel) >= 0))
+            if (_channels.IndexOf(joinChannel) >= 0)
             {
                 _channels.Remove(joinChannel);
                 _channels.Add(joinChannel);

@@ -309,14 +309,14 @@ namespace BrideLin.Common.IRC
         }
         else if (_egal.ActiveWindow is ChatWindow)
         {
-          var chatwnd = _egal.FindQuery( (ChatWindow)_egal.ActiveWindow );
-          if (chatwnd != null)
+          var chatQuery = _egal.FindQuery( (ChatWindow)_egal.ActiveWindow );
+          if (chatQuery != null)
           {
             Dictionary<string, string> dict = new Dictionary<string, string>();
             dict.Add("$nick", _egal.IrcSession.NickName);
             dict.Add("$msg", paramstring);
-            _egal.IrcSession.SendMessage(chatwnd.QueryNick.Short, paramstring);
-            _egal.AddStyleEvent(chatwnd.Window, new BrideLin.Common.Styles.StyleEvent(DateTime.Now, BrideLin.Common.Styles.Style.EventTypes.OwnText, dict), false, false);
+            _egal.IrcSession.SendMessage(chatQuery.QueryNick.Short, paramstring);
+            _egal.AddStyleEvent(chatQuery.Window, new BrideLin.Common.Styles.StyleEvent(DateTime.Now, BrideLin.Common.Styles.Style.EventTypes.OwnText, dict), false, false);
           }
         }
 
@@ -345,14 +345,14 @@ namespace BrideLin.Common.IRC
         }
         else if (_egal.ActiveWindow as ChatWindow != null)
         {
-          var chatwnd = _egal.FindQuery( (ChatWindow)_egal.ActiveWindow );
-          if (chatwnd != null)
+          var chatQuery = _egal.FindQuery( (ChatWindow)_egal.ActiveWindow );
+          if (chatQuery != null)
           {
             Dictionary<string, string> dict = new Dictionary<string, string>();
             dict.Add("$nick", _egal.IrcSession.NickName);
             dict.Add("$msg", action);
-            _egal.IrcSession.SendMessageAction(chatwnd.QueryNick.Short, action);
-            _egal.AddStyleEvent(chatwnd.Window, new BrideLin.Common.Styles.StyleEvent(DateTime.Now, BrideLin.Common.Styles.Style.EventTypes.OwnAction, dict), false, false);
+            _egal.IrcSession.SendMessageAction(chatQuery.QueryNick.Short, action);
+            _egal.AddStyleEvent(chatQuery.Window, new BrideLin.Common.Styles.StyleEvent(DateTime.Now, BrideLin.Common.Styles.Style.EventTypes.OwnAction, dict), false, false);
           }
         }
 
@@ -379,14 +379,14 @@ namespace BrideLin.Common.IRC
         }
         else if (_egal.ActiveWindow as ChatWindow != null)
         {
-          var chatwnd = _egal.FindQuery((ChatWindow)_egal.ActiveWindow);
-          if (chatwnd != null)
+          var chatQuery = _egal.FindQuery((ChatWindow)_egal.ActiveWindow);
+          if (chatQuery != null)
           {
             Dictionary<string, string> dict = new Dictionary<string, string>();
             dict.Add("$nick", _egal.IrcSession.NickName);
             dict.Add("$msg", paramstring);
-            _egal.IrcSession.SendMessageAction(chatwnd.QueryNick.Short, paramstring);
-            _egal.AddStyleEvent(chatwnd.Window, new BrideLin.Common.Styles.StyleEvent(DateTime.Now, BrideLin.Common.Styles.Style.EventTypes.OwnAction, dict), false, false);
+            _egal.IrcSession.SendMessageAction(chatQuery.QueryNick.Short, paramstring);
+            _egal.AddStyleEvent(chatQuery.Window, new BrideLin.Common.Styles.StyleEvent(DateTime.Now, BrideLin.Common.Styles.Style.EventTypes.OwnAction, dict), false, false);
           }
         }
 

@@ -128,13 +128,13 @@ namespace BrideLin.Common.IRC
                         int ModeTypeCounter = 0;
                         foreach (string paramEntry in rawSplit[1].Split(new char[] { ',' }, 4))
                         {
-                            string paramEntry2 = paramEntry;
+                            string modeTypeEntry = paramEntry;
                             if (ModeTypeCounter == 3)
                             {
                                 if (paramEntry.Contains(","))
-                                    paramEntry2 = paramEntry.Split(new char[] { ',' })[0];
+                                    modeTypeEntry = paramEntry.Split(new char[] { ',' })[0];
                             }
-                            _modeTypeList[ModeTypeCounter++] = paramEntry2;
+                            _modeTypeList[ModeTypeCounter++] = modeTypeEntry;
                         }
                     }
                     addParam(rawSplit[0], rawSplit[1]);
@@ -240,7 +240,7 @@ namespace BrideLin.Common.IRC
         public bool ChannelModeSupported(char modeCharacter)
         {
             ModeTypes modeType = ChannelModeType(modeCharacter);
-            if (modeType == Common.IRC.iSupport.ModeTypes.Empty)
+            if (modeType == ModeTypes.Empty)
                 return false;
             else
                 return _modeTypeList[(int)modeType].Contains(modeCharacter.ToString());
@@ -254,7 +254,7 @@ namespace BrideLin.Common.IRC
                     return (ModeTypes)i;
             }
 
-            return Common.IRC.iSupport.ModeTypes.Empty;
+            return ModeTypes.Empty;
         }
 
         /// <summary>
@@ -401,15 +401,15 @@ namespace BrideLin.Common.IRC
         /// </summary>
         /// <param name="prefixes">A string of mode prefixes such as ~@ or such as +</param>
         /// <returns>The prefix with the highest priority such as ~ or @ or empty (if no prefixes)</returns>
-        public string HighestPrefix(string Prefixes)
+        public string HighestPrefix(string prefixes)
         {
             int i = 0;
             uint highestValue = 0;
             int highestPos = -1;
 
-            for (; i < Prefixes.Length; i++)
+            for (; i < prefixes.Length; i++)
             {
-                uint value = ModePrefixPriority(Prefixes.Substring(i, 1));
+                uint value = ModePrefixPriority(prefixes.Substring(i, 1));
                 if (value >= highestValue)
                 {
                     highestPos = i;
@@ -419,9 +419,9 @@ namespace BrideLin.Common.IRC
 
             if (highestPos != -1)
             {
-                if (_modePrefixes.Contains(Prefixes.Substring(highestPos, 1)))
+                if (_modePrefixes.Contains(prefixes.Substring(highestPos, 1)))
                 {
-                    return Prefixes.Substring(highestPos, 1);
+                    return prefixes.Substring(highestPos, 1);
                 }
                 return string.Empty;
             }
