@@ -14,8 +14,7 @@ public FirstRunForm(string communityShortName){
 	_communityShortName=communityShortName;
 	DialogResult=DialogResult.Cancel;
 	
-	Random r=new Random();
-	uxNicknameTextBox.Text=_communityShortName.Replace(".","").Replace("#","")+r.Next(1,999999).ToString();
+	uxNicknameTextBox.Text=_communityShortName.Replace(".","").Replace("#","")+new Random().Next(1,999999).ToString();
 }
 
 void UxStartButtonClick(object sender,EventArgs e){

@@ -69,7 +69,6 @@ namespace BrideLin.eXircMini
 		private ToolStripMenuItem fileToolStripMenuItem;
 		#endregion
 
-		public delegate void DelayedClickHandler();
 
 		#region Delegate and Event Handlers
 		private void onStyleChanged(object sender)
@@ -85,7 +84,7 @@ namespace BrideLin.eXircMini
 			try
 			{
 				uxSmallIcons.Images.Clear();
-				uxSmallIcons.ImageSize = new Size((int)StyleManager.Instance.CurrentStyle.TreeViewIconSize, (int)StyleManager.Instance.CurrentStyle.TreeViewIconSize);
+				uxSmallIcons.ImageSize = new Size(StyleManager.Instance.CurrentStyle.TreeViewIconSize, StyleManager.Instance.CurrentStyle.TreeViewIconSize);
 				foreach (KeyValuePair<string, Image> _image in StyleManager.Instance.CurrentStyle.TreeViewIcons)
 					ImageProvider.Instance.AddImage(_image.Value, _image.Key);
 			}
@@ -94,32 +93,30 @@ namespace BrideLin.eXircMini
 				uxTreeView.EndUpdate();
 			}
 
-			Size _iconSize = new Size((int)StyleManager.Instance.CurrentStyle.ToolbarIconSize, (int)StyleManager.Instance.CurrentStyle.ToolbarIconSize);
+			Size _iconSize = new Size(StyleManager.Instance.CurrentStyle.ToolbarIconSize, StyleManager.Instance.CurrentStyle.ToolbarIconSize);
 			uxToolStrip.ImageScalingSize = _iconSize;
 
-			Image _icon = null;
+			Image _icon;
 			StyleManager.Instance.CurrentStyle.ToolbarIcons.TryGetValue("Connect", out _icon);
 			if (_icon != null)
 			{
-				if (StyleManager.Instance.CurrentStyle.ToolbarIconSize != (int)_icon.Size.Width)
+				if (StyleManager.Instance.CurrentStyle.ToolbarIconSize != _icon.Size.Width)
 					_icon = new Bitmap(_icon, _iconSize);
 				uxConnectToolButton.Image = _icon;
 			}
 
-			_icon = null;
 			StyleManager.Instance.CurrentStyle.ToolbarIcons.TryGetValue("Disconnect", out _icon);
 			if (_icon != null)
 			{
-				if (StyleManager.Instance.CurrentStyle.ToolbarIconSize != (int)_icon.Size.Width)
+				if (StyleManager.Instance.CurrentStyle.ToolbarIconSize != _icon.Size.Width)
 					_icon = new Bitmap(_icon, _iconSize);
 				uxDisconnectToolButton.Image = _icon;
 			}
 
-			_icon = null;
 			StyleManager.Instance.CurrentStyle.ToolbarIcons.TryGetValue("Options", out _icon);
 			if (_icon != null)
 			{
-				if (StyleManager.Instance.CurrentStyle.ToolbarIconSize != (int)_icon.Size.Width)
+				if (StyleManager.Instance.CurrentStyle.ToolbarIconSize != _icon.Size.Width)
 					_icon = new Bitmap(_icon, _iconSize);
 				uxOptionsToolButton.Image = _icon;
 			}
@@ -532,7 +529,7 @@ namespace BrideLin.eXircMini
 		{
 			if (uxTreeView.Selected == null)
 				return;
-			BeginInvoke(new DelayedClickHandler(delayedClick));
+			BeginInvoke(new MethodInvoker(delayedClick));
 		}
 
 		[EditorBrowsable]
@@ -557,7 +554,7 @@ namespace BrideLin.eXircMini
 		{
 			if (uxTreeView.Selected == null)
 				return;
-			BeginInvoke(new DelayedClickHandler(delayedClick));
+			BeginInvoke(new MethodInvoker(delayedClick));
 		}
 		#endregion
 		#endregion

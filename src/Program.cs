@@ -16,17 +16,17 @@ namespace BrideLin.eXircMini
 
             #region Parse started parameters
 
-            bool execUpdateScript = false;
+            bool update = false;
 
             foreach (string arg in args)
             {
                 if (arg == "--update")
-                    execUpdateScript = true;
+                    update = true;
             }
 
             #endregion
 
-            Application.Run(new MainForm(execUpdateScript));
+            Application.Run(new MainForm(update));
         }
     }
 }

@@ -112,7 +112,7 @@ namespace BrideLin.Common.Forms
             IrcSession.ChannelNotice += onUiThread<IrcChannelMessageEventArgs>(e => showMessage(channelWindow(e.Channel), e.FullNick, e.Message, Style.EventTypes.Notice, Style.EventTypes.HighlightNotice));
             IrcSession.QueryMessage += onUiThread<IrcPrivateMessageEventArgs>(e => showMessage(openQuery(e.FullNick).Window, e.FullNick, e.Message, Style.EventTypes.Text, Style.EventTypes.HighlightText));
             IrcSession.QueryAction += onUiThread<IrcPrivateMessageEventArgs>(e => showMessage(openQuery(e.FullNick).Window, e.FullNick, e.Message, Style.EventTypes.Action, Style.EventTypes.HighlightAction));
-            IrcSession.QueryNotice += onUiThread<IrcPrivateMessageEventArgs>(e => showMessage((Form)findQuery(Nick.ExtractShort(e.FullNick))?.Window ?? _statusWindow, e.FullNick, e.Message, Style.EventTypes.Notice, Style.EventTypes.HighlightNotice));
+            IrcSession.QueryNotice += onUiThread<IrcPrivateMessageEventArgs>(e => showMessage(findQuery(Nick.ExtractShort(e.FullNick))?.Window ?? _statusWindow, e.FullNick, e.Message, Style.EventTypes.Notice, Style.EventTypes.HighlightNotice));
             IrcSession.UserJoin += onUiThread<IrcJoinEventArgs>(onUserJoin);
             IrcSession.UserPart += onUiThread<IrcPartEventArgs>(onUserPart);
             IrcSession.UserKick += onUiThread<IrcKickEventArgs>(onUserKick);
