@@ -60,7 +60,7 @@ namespace BrideLin.Common.Components
 		}
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
-			eXircTreeview tree = (((eXircTreeview)this.Tag));
+			eXircTreeview tree = (eXircTreeview)this.Tag;
 			if (e.Button == MouseButtons.Left)
 			{
 				if (tree.ClientRectangle.IntersectsWith(new Rectangle(tree.PointToClient(this.PointToScreen(e.Location)), new Size(1, 1))))

@@ -256,7 +256,7 @@ namespace BrideLin.Common.Components
         /// <returns></returns>
         public bool HasSubnodes()
         {
-            return !(_subnodes.Count == 0);
+            return _subnodes.Count != 0;
         }
 
         /// <summary>
@@ -376,8 +376,7 @@ namespace BrideLin.Common.Components
         /// <returns></returns>
         public eXircTreeNode AddSibling(string Text, object Tag, int IconIndex)
         {
-            eXircTreeNode asd = this.Parent.AddNode(Text, Tag, IconIndex);
-            return asd;
+            return this.Parent.AddNode(Text, Tag, IconIndex);
         }
 
         /// <summary>
@@ -417,17 +416,14 @@ namespace BrideLin.Common.Components
             }
             else
             {
-                eXircTreeNode thisNode, res;
+                eXircTreeNode res;
                 foreach (eXircTreeNode node in _subnodes)
                 {
-                    thisNode = node;
-                    if (thisNode.Tag == Tag) return thisNode;
+                    if (node.Tag == Tag) return node;
                 }
-                res = null;
                 foreach (eXircTreeNode node in _subnodes)
                 {
-                    thisNode = node;
-                    if ((res = thisNode.FindNode(Tag)) != null) return res;
+                    if ((res = node.FindNode(Tag)) != null) return res;
                 }
                 return null;
             }
@@ -446,17 +442,14 @@ namespace BrideLin.Common.Components
             }
             else
             {
-                eXircTreeNode thisNode, res;
+                eXircTreeNode res;
                 foreach (eXircTreeNode node in _subnodes)
                 {
-                    thisNode = node;
-                    if (thisNode.Text == Text) return thisNode;
+                    if (node.Text == Text) return node;
                 }
-                res = null;
                 foreach (eXircTreeNode node in _subnodes)
                 {
-                    thisNode = node;
-                    if ((res = thisNode.FindNode(Text)) != null) return res;
+                    if ((res = node.FindNode(Text)) != null) return res;
                 }
                 return null;
             }
@@ -538,7 +531,7 @@ namespace BrideLin.Common.Components
         public void Paint(Graphics g)
         {
             int spc = 0;
-            if (this.IsUncoupled == true)
+            if (this.IsUncoupled)
             {
                 g.FillRectangle(new SolidBrush(Color.Black), this.NodeRectangle);
                 g.DrawString(this.ToString(), FontProvider.Instance.GetFont(_eTV.Font.FontFamily.Name, _fontSize, this._eTV.Font.Style), new SolidBrush(Color.FromArgb(244, 244, 244)), spc, Y);
@@ -614,7 +607,7 @@ namespace BrideLin.Common.Components
                 }
 
 
-                spc += (int)(textLength + eXircTreeview.HorizontalItemDistance);
+                spc += textLength + eXircTreeview.HorizontalItemDistance;
 
                 if (_customArea.Count != 0)
                 {

@@ -408,31 +408,28 @@ namespace BrideLin.Common.Components {
     }
     private void UpdateVisibleNodesPositions() {
       UpdateVisibleNodes();
-      int Y;
-      int i;
-      int count = _mouseScroll;
-      eXircTreeNode n;
+      int baseHeight;
+      int mouseGrowth;
+      int nodeY = _mouseScroll;
       if (_dynamicTreeView) {
-        foreach (eXircTreeNode node in _visibleNodes) {
-          n = node;
-          Y = Math.Max(
+        foreach (eXircTreeNode n in _visibleNodes) {
+          baseHeight = Math.Max(
              Convert.ToInt32((4 / Math.Pow(ClientSize.Height, 2)) * (MinHeight - MaxHeight) *
-             Math.Pow((count + n.Height / 2) - ClientSize.Height / 2, 2) + MaxHeight)
+             Math.Pow((nodeY + n.Height / 2) - ClientSize.Height / 2, 2) + MaxHeight)
              , MinHeight);
 
-          i = Convert.ToInt32((MouseOffWeighting) * (8 * Math.Exp(-Math.Pow((count + n.Height / 2) - CurrentYPos, 2) / 2000)));
-          n.Height = Y + i;
+          mouseGrowth = Convert.ToInt32((MouseOffWeighting) * (8 * Math.Exp(-Math.Pow((nodeY + n.Height / 2) - CurrentYPos, 2) / 2000)));
+          n.Height = baseHeight + mouseGrowth;
           n.FontSize = (float)n.Height / 2;
-          n.Y = count;
-          count += n.Height;
+          n.Y = nodeY;
+          nodeY += n.Height;
         }
       } else {
-        foreach (eXircTreeNode node in _visibleNodes) {
-          n = node;
+        foreach (eXircTreeNode n in _visibleNodes) {
           n.Height = (MinHeight + MaxHeight) / 2;
           n.FontSize = (float)n.Height / 2;
-          n.Y = count;
-          count += n.Height;
+          n.Y = nodeY;
+          nodeY += n.Height;
         }
       }
     }
@@ -456,7 +453,6 @@ namespace BrideLin.Common.Components {
           Node = _visibleNodes[0];
         else
           return;
-      _selected = null;
       _selected = Node;
       Node.Selected = true;
     }
@@ -578,10 +574,9 @@ namespace BrideLin.Common.Components {
               if (locationNode.Parent == _unCoupledNode.Parent) {
                 Cursor = Cursors.Hand;
                 insertLocation = locationNode.NodeRectangle;
-                insertLocation.Height = insertLocation.Height;
-                Brush green;
+                Brush dropBrush;
                 if ((insertLocation.Y + insertLocation.Height / 2) > mouseLocation) {
-                  green = new SolidBrush(Color.FromArgb(150, _DropRegionColor));
+                  dropBrush = new SolidBrush(Color.FromArgb(150, _DropRegionColor));
                   insertLocation.Y = insertLocation.Y - insertLocation.Height / 2;
                 } else {
                   insertLocation.Y = insertLocation.Y + insertLocation.Height / 2;
@@ -589,11 +584,11 @@ namespace BrideLin.Common.Components {
                     int Subs = locationNode.GetTotalHeight();
                     insertLocation.Y = insertLocation.Y + (Subs - locationNode.Height);
                   }
-                  green = new SolidBrush(Color.FromArgb(150, _DropRegionColor));
+                  dropBrush = new SolidBrush(Color.FromArgb(150, _DropRegionColor));
                 }
                 insertLocation.Y = insertLocation.Y + insertLocation.Height / 4;
                 insertLocation.Height = insertLocation.Height * 2 / 4;
-                e.Graphics.FillRectangle(green, insertLocation);
+                e.Graphics.FillRectangle(dropBrush, insertLocation);
               } else
                 Cursor = Cursors.No;
             } else
@@ -606,10 +601,9 @@ namespace BrideLin.Common.Components {
               if (locationNode.Parent == null) {
                 Cursor = Cursors.Hand;
                 insertLocation = locationNode.NodeRectangle;
-                insertLocation.Height = insertLocation.Height;
-                Brush green;
+                Brush dropBrush;
                 if ((insertLocation.Y + insertLocation.Height / 2) > mouseLocation) {
-                  green = new SolidBrush(Color.FromArgb(150, _DropRegionColor));
+                  dropBrush = new SolidBrush(Color.FromArgb(150, _DropRegionColor));
                   insertLocation.Y = insertLocation.Y - insertLocation.Height / 2;
                 } else {
                   insertLocation.Y = insertLocation.Y + insertLocation.Height / 2;
@@ -617,11 +611,11 @@ namespace BrideLin.Common.Components {
                     int Subs = locationNode.GetTotalHeight();
                     insertLocation.Y = insertLocation.Y + (Subs - locationNode.Height);
                   }
-                  green = new SolidBrush(Color.FromArgb(150, _DropRegionColor));
+                  dropBrush = new SolidBrush(Color.FromArgb(150, _DropRegionColor));
                 }
                 insertLocation.Y = insertLocation.Y + insertLocation.Height / 4;
                 insertLocation.Height = insertLocation.Height * 2 / 4;
-                e.Graphics.FillRectangle(green, insertLocation);
+                e.Graphics.FillRectangle(dropBrush, insertLocation);
               } else
                 Cursor = Cursors.No;
             } else
@@ -744,12 +738,12 @@ namespace BrideLin.Common.Components {
 
       Point viewPosition = PointToClient(pos);
       // This is roundabout but "cursotPos" isn't working past the bounds of the FloatingItem
-      eXircTreeNode selected = FindNodeAtPoint(viewPosition.Y);
+      eXircTreeNode dropNode = FindNodeAtPoint(viewPosition.Y);
       Cursor = Cursors.Default;
       int appendOffset = 0;
 
-      if (selected != null) {
-        if ((selected.Y + selected.Height / 2) > viewPosition.Y)
+      if (dropNode != null) {
+        if ((dropNode.Y + dropNode.Height / 2) > viewPosition.Y)
           appendOffset = 0;
         else
           appendOffset = -1;
@@ -760,9 +754,9 @@ namespace BrideLin.Common.Components {
         if (_rootNodes.Count == 0) {
           _rootNodes.Add(couplingNode);
         } else {
-          if (selected != null) {
-            offSetInsert = _rootNodes.IndexOf(selected) - appendOffset;
-            if (_rootNodes.IndexOf(selected) > -1)
+          if (dropNode != null) {
+            offSetInsert = _rootNodes.IndexOf(dropNode) - appendOffset;
+            if (_rootNodes.IndexOf(dropNode) > -1)
               _rootNodes.Insert(offSetInsert, couplingNode);
             else {
               _rootNodes.Insert(_unCouplingIndex, couplingNode);
@@ -773,15 +767,15 @@ namespace BrideLin.Common.Components {
         }
       } else {
         // Coupling Child Node
-        if (selected == null) {
+        if (dropNode == null) {
           couplingNode.Parent.Subnodes.Insert(_unCouplingIndex, _unCoupledNode);
         } else {
-          if (selected.Parent == couplingNode.Parent) {
-            if (selected.Parent.Subnodes.Count == 0) {
-              selected.Parent.Subnodes.Add(couplingNode);
+          if (dropNode.Parent == couplingNode.Parent) {
+            if (dropNode.Parent.Subnodes.Count == 0) {
+              dropNode.Parent.Subnodes.Add(couplingNode);
             } else {
-              offSetInsert = selected.Parent.Subnodes.IndexOf(selected) - appendOffset;
-              selected.Parent.Subnodes.Insert(offSetInsert, couplingNode);
+              offSetInsert = dropNode.Parent.Subnodes.IndexOf(dropNode) - appendOffset;
+              dropNode.Parent.Subnodes.Insert(offSetInsert, couplingNode);
             }
           } else {
             couplingNode.Parent.Subnodes.Insert(_unCouplingIndex, _unCoupledNode);
