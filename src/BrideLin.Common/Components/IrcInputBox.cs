@@ -138,11 +138,9 @@ namespace BrideLin.Common.Components
         {
             if (AssignedChannel == null || AssignedChannel.Nicks == null || AssignedChannel.Nicks.Count == 0) return "";
             nick = nick.ToUpper();
-            String tmp;
             foreach (Nick n in _assignedChannel.Nicks)
             {
-                tmp = n.Short.ToUpper();
-                if (tmp.IndexOf(nick) == 0 && AssignedChannel.Nicks.IndexOf(n) - LastNickIndex > 0)
+                if (n.Short.ToUpper().IndexOf(nick) == 0 && AssignedChannel.Nicks.IndexOf(n) - LastNickIndex > 0)
                 {
                     LastNickIndex = AssignedChannel.Nicks.IndexOf(n);
                     return n.Short;
@@ -158,11 +156,11 @@ namespace BrideLin.Common.Components
 
         public override bool PreProcessMessage(ref Message msg)
         {
-            if ((Int32) msg.WParam == 9 && msg.Msg == 256 && !ReadOnly)
+            if ((Int32) msg.WParam == (int)Keys.Tab && msg.Msg == 256 && !ReadOnly)
             {
                 int curPos = SelectionStart;
                 Text.Insert(curPos, " ");
-                if (LastKeyUsed != 9)
+                if (LastKeyUsed != (int)Keys.Tab)
                 {
                     LastNickSearchString = getStringAtCursor();
                 }
@@ -173,7 +171,7 @@ namespace BrideLin.Common.Components
                     Text = String.Join(" ", SplitText);
                     SelectionStart = calculateSelectionStart()-1;
                 }
-                LastKeyUsed = 9;
+                LastKeyUsed = (int)Keys.Tab;
                 return true;
             }
             LastKeyUsed = (Int32) msg.WParam;
@@ -207,7 +205,6 @@ namespace BrideLin.Common.Components
         public void KeyDownEvent(object sender, KeyEventArgs e)
         {
             if (ReadOnly) return;
-            Int32 LineIndex;
             switch (e.KeyCode)
             {
                 case Keys.Tab:
@@ -215,14 +212,12 @@ namespace BrideLin.Common.Components
                     break;
 
                 case Keys.Up:
-                    LineIndex = --_lineCacheIndex;
-                    CacheScroll(LineIndex);
+                    CacheScroll(--_lineCacheIndex);
                     e.Handled = true;
 					break;
 
                 case Keys.Down:
-                    LineIndex = ++_lineCacheIndex;
-                    CacheScroll(LineIndex);
+                    CacheScroll(++_lineCacheIndex);
                     break;
 
                 case Keys.Enter:
@@ -269,12 +264,12 @@ namespace BrideLin.Common.Components
         /// <summary>
         /// Fires the EventHandler for the enter event
         /// </summary>
-        /// <param name="EventArgs"></param>
-        protected virtual void fireEnterEvent(IrcInputBoxEnterEventArgs EventArgs)
+        /// <param name="e"></param>
+        protected virtual void fireEnterEvent(IrcInputBoxEnterEventArgs e)
         {
             if (EnterEvent != null)
             {
-                EnterEvent(this, EventArgs);
+                EnterEvent(this, e);
             }
         }
     }

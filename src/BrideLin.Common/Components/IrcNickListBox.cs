@@ -175,7 +175,7 @@ namespace BrideLin.Common.Components
         {
             if (DoubleClick != null && SelectedIndex >= 0)
             {
-                DoubleClick(this, (Nick) _assignedChannel.Nicks[SelectedIndex]);
+                DoubleClick(this, _assignedChannel.Nicks[SelectedIndex]);
             }
             base.OnDoubleClick(e);
         }

@@ -134,8 +134,8 @@ namespace BrideLin.Common.Components
     /// </summary>
     public class PingGraph : UserControl
     {
-        private const int LowerLimes = (int)5;
-        private const int UpperLimes = (int)5;
+        private const int LowerLimes = 5;
+        private const int UpperLimes = 5;
         
         // This maintains a collection of PingDataCollectors, so the collectors can be orderd in an useful way.
         private Dictionary<object, PingDataCollector> _Storage = new Dictionary<object, PingDataCollector>();
@@ -229,11 +229,11 @@ namespace BrideLin.Common.Components
 
             int DrawingRange = ClientSize.Height - LowerLimes - UpperLimes; //This is the range where we draw our line. 
             
-            foreach (PingDataCollector _tmpCollection in _Storage.Values)
+            foreach (PingDataCollector _collector in _Storage.Values)
             {
-                List<uint> _range = _tmpCollection.GetDataRange(ClientRectangle.Width);
+                List<uint> _range = _collector.GetDataRange(ClientRectangle.Width);
                 
-                Pen _tmpPen = new Pen(_tmpCollection.Color);
+                Pen _tmpPen = new Pen(_collector.Color);
 
                 _oldCoordinate.Y = ClientSize.Height - (int)Math.Round(ScaleValue(_range[0]) * DrawingRange);
                 _oldCoordinate.X = 0;

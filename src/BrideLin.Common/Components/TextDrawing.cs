@@ -115,7 +115,7 @@ namespace BrideLin.Common.Components
 			{
 				char character = text[i];
 				int tmpStringWidth = -1;
-				int key = (int)character;
+				int key = character;
 				if (key < _bufferSize && !tmpIsItalic)
 				{
 					if (bold)
@@ -161,7 +161,7 @@ namespace BrideLin.Common.Components
 			{
 				char character = text[i];
 				int tmpStringWidth = -1;
-				int key = (int)character;
+				int key = character;
 				if (key < _bufferSize && !tmpIsItalic)
 				{
 					if (bold)
@@ -224,7 +224,7 @@ namespace BrideLin.Common.Components
 						graphics.DrawString(character.ToString(), _font, brush, x, y, _stringFormat);
 				}
 				int tmpCharWidth = -1;
-				int key = (int)character;
+				int key = character;
 				if (key < _bufferSize && !tmpIsItalic)
 				{
 					if (bold)

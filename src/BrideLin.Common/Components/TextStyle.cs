@@ -170,14 +170,12 @@ namespace BrideLin.Common.Components
 
         public TextStyle Split(int maxWidth)
         {
-            int mWidth;
             int charIndex = this._text.Length;
 
             //Decrease the lenght of _text until a width match is found.
             for (; charIndex > 0; charIndex--)
             {
-                mWidth = TextDrawing.MeasureString(this._graphics, this._text.Substring(0, charIndex), this.TextFont.Bold);
-                if (mWidth <= maxWidth)
+                if (TextDrawing.MeasureString(this._graphics, this._text.Substring(0, charIndex), this.TextFont.Bold) <= maxWidth)
                     break;
 
 
@@ -212,9 +210,9 @@ namespace BrideLin.Common.Components
             string fColor = "";
             string bColor = "";
             if (this.TextFont.Bold != compareBold)
-                localText += '\u0002';
+                localText += (char)Formatting.FormatCodes.Bold;
             if (this.TextFont.Underline != compareUnderline)
-                localText += '\u001F';
+                localText += (char)Formatting.FormatCodes.Underline;
             if (!this.ForeColor.Equals(compareForeColor))
             {
                 fColor = Formatting.ColorToIrcColor(this.ForeColor, false);
@@ -259,17 +257,17 @@ namespace BrideLin.Common.Components
         {
             string localText = "";
             if (this.TextFont.Bold != compareBold)
-                localText += '\u0002';
+                localText += (char)Formatting.FormatCodes.Bold;
             if (this.TextFont.Underline != compareUnderline)
-                localText += '\u001F';
+                localText += (char)Formatting.FormatCodes.Underline;
             if (!this.ForeColor.Equals(compareForeColor))
-                localText += '\u0003' + Formatting.ColorToIrcColor(this.ForeColor, true);
+                localText += (char)Formatting.FormatCodes.Color + Formatting.ColorToIrcColor(this.ForeColor, true);
 
             if (!this.BackColor.Equals(compareBackColor))
             {
                 //A background color should only be added when foreground color is set.
                 if (this.ForeColor.Equals(compareForeColor))
-                    localText += '\u0003' + Formatting.ColorToIrcColor(this.ForeColor, true);
+                    localText += (char)Formatting.FormatCodes.Color + Formatting.ColorToIrcColor(this.ForeColor, true);
                 localText += "," + Formatting.ColorToIrcColor(this.BackColor, true);
             }
 
