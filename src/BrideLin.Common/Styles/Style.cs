@@ -380,33 +380,33 @@ namespace BrideLin.Common.Styles
 			
 			_guid = new Guid(xmlStyleNode.Attributes["guid"].InnerText);
 
-			foreach (XmlNode cx in xmlStyleNode.ChildNodes)
+			foreach (XmlNode xmlChildNode in xmlStyleNode.ChildNodes)
 			{
-				switch (cx.Name)
+				switch (xmlChildNode.Name)
 				{
 					case "DisplayName":
-						_displayName = cx.InnerText;
+						_displayName = xmlChildNode.InnerText;
 						break;
 					case "Description":
-						_description = cx.InnerText;
+						_description = xmlChildNode.InnerText;
 						break;
 					case "Author":
-						_author = cx.InnerText;
+						_author = xmlChildNode.InnerText;
 						break;
 					case "AuthorMail":
-						_authorMail = cx.InnerText;
+						_authorMail = xmlChildNode.InnerText;
 						break;
 					case "VersionString":
-						_versionString = cx.InnerText;
+						_versionString = xmlChildNode.InnerText;
 						break;
 					case "Version":
-						_version = Convert.ToInt32(cx.InnerText);
+						_version = Convert.ToInt32(xmlChildNode.InnerText);
 						break;
 					case "Timestamp":
-						_timestamp = cx.InnerText;
+						_timestamp = xmlChildNode.InnerText;
 						break;
 					case "Group":
-						_group = cx.InnerText;
+						_group = xmlChildNode.InnerText;
 						break;
 				}
 			}
@@ -435,10 +435,8 @@ namespace BrideLin.Common.Styles
 				{ }
 
 			XmlNode xmlIconsNode;
-			XmlNode xmlIconNode;
 			string iconName;
 			MemoryStream iconImageStream;
-			char iconItem;
 
 			foreach (XmlNode xmlWindowStyleNode in xmlStyleNode.SelectSingleNode("WindowStyles").ChildNodes)
 			{
@@ -477,9 +475,8 @@ namespace BrideLin.Common.Styles
 
 						try
 						{
-							foreach (XmlNode xmlIconChild in xmlIconsNode.ChildNodes)
+							foreach (XmlNode xmlIconNode in xmlIconsNode.ChildNodes)
 							{
-								xmlIconNode = xmlIconChild;
 								if (xmlIconNode.InnerText == string.Empty)
 									continue;
 
@@ -488,8 +485,7 @@ namespace BrideLin.Common.Styles
 
 								foreach (char iconChar in xmlIconNode.InnerText)
 								{
-									iconItem = iconChar;
-									iconImageStream.WriteByte(Convert.ToByte(iconItem));
+									iconImageStream.WriteByte(Convert.ToByte(iconChar));
 								}
 
 								iconImageStream.Position = 0;
@@ -513,9 +509,8 @@ namespace BrideLin.Common.Styles
 
 						try
 						{
-							foreach (XmlNode xmlIconChild in xmlIconsNode.ChildNodes)
+							foreach (XmlNode xmlIconNode in xmlIconsNode.ChildNodes)
 							{
-								xmlIconNode = xmlIconChild;
 								if (xmlIconNode.InnerText == string.Empty)
 									continue;
 
@@ -524,8 +519,7 @@ namespace BrideLin.Common.Styles
 
 								foreach (char iconChar in xmlIconNode.InnerText)
 								{
-									iconItem = iconChar;
-									iconImageStream.WriteByte(Convert.ToByte(iconItem));
+									iconImageStream.WriteByte(Convert.ToByte(iconChar));
 								}
 
 								iconImageStream.Position = 0;
@@ -637,15 +631,11 @@ namespace BrideLin.Common.Styles
 
 			XmlNode xmlIcons = xmlWindowStyle.AppendChild(xmlDoc.CreateElement("Icons"));
 			xmlIcons.Attributes.Append(xmlDoc.CreateAttribute("size")).InnerText = _treeViewIconSize.ToString();
-			KeyValuePair<string, Image> treeViewIcon;
 			XmlNode xmlIcon;
 			MemoryStream iconStream;
 			string iconString;
-			byte iconByte;
-			foreach (KeyValuePair<string, Image> treeViewIconKeyValuePair in _treeViewIcons)
+			foreach (KeyValuePair<string, Image> treeViewIcon in _treeViewIcons)
 			{
-				treeViewIcon = treeViewIconKeyValuePair;
-
 				xmlIcon = xmlIcons.AppendChild(xmlDoc.CreateElement("Icon"));
 				xmlIcon.Attributes.Append(xmlDoc.CreateAttribute("name")).InnerText = treeViewIcon.Key;
 				iconStream = new MemoryStream();
@@ -653,9 +643,8 @@ namespace BrideLin.Common.Styles
 				treeViewIcon.Value.Save(iconStream, System.Drawing.Imaging.ImageFormat.Png);
 				iconString = string.Empty;
 
-				foreach (byte val in iconStream.ToArray())
+				foreach (byte iconByte in iconStream.ToArray())
 				{
-					iconByte = val;
 					iconString += Convert.ToChar(iconByte);
 				}
 				xmlIcon.InnerText = iconString;
@@ -666,20 +655,17 @@ namespace BrideLin.Common.Styles
 			xmlWindowStyle.Attributes.Append(xmlDoc.CreateAttribute("name")).InnerText = "Toolbar";
 			xmlIcons = xmlWindowStyle.AppendChild(xmlDoc.CreateElement("Icons"));
 			xmlIcons.Attributes.Append(xmlDoc.CreateAttribute("size")).InnerText = _toolbarIconSize.ToString();
-			foreach (KeyValuePair<string, Image> toolbarIconKeyValuePair in _toolbarIcons)
+			foreach (KeyValuePair<string, Image> toolbarIcon in _toolbarIcons)
 			{
-				treeViewIcon = toolbarIconKeyValuePair;
-
 				xmlIcon = xmlIcons.AppendChild(xmlDoc.CreateElement("Icon"));
-				xmlIcon.Attributes.Append(xmlDoc.CreateAttribute("name")).InnerText = treeViewIcon.Key;
+				xmlIcon.Attributes.Append(xmlDoc.CreateAttribute("name")).InnerText = toolbarIcon.Key;
 				iconStream = new MemoryStream();
 
-				treeViewIcon.Value.Save(iconStream, System.Drawing.Imaging.ImageFormat.Png);
+				toolbarIcon.Value.Save(iconStream, System.Drawing.Imaging.ImageFormat.Png);
 				iconString = string.Empty;
 
-				foreach (byte val in iconStream.ToArray())
+				foreach (byte iconByte in iconStream.ToArray())
 				{
-					iconByte = val;
 					iconString += Convert.ToChar(iconByte);
 				}
 				xmlIcon.InnerText = iconString;
@@ -743,11 +729,11 @@ namespace BrideLin.Common.Styles
 
 			foreach (KeyValuePair<EventTypes, string> @event in assignStyle.StyleEvents)
 				_events.Add(@event.Key, @event.Value);
-			foreach (KeyValuePair<string, Image> treeViewIcon in assignStyle.ToolbarIcons)
-				_toolbarIcons.Add(treeViewIcon.Key, treeViewIcon.Value);
+			foreach (KeyValuePair<string, Image> toolbarIcon in assignStyle.ToolbarIcons)
+				_toolbarIcons.Add(toolbarIcon.Key, toolbarIcon.Value);
 		
-			foreach (KeyValuePair<string, Image> toolbarIcon in assignStyle.TreeViewIcons)
-				_treeViewIcons.Add(toolbarIcon.Key, toolbarIcon.Value);
+			foreach (KeyValuePair<string, Image> treeViewIcon in assignStyle.TreeViewIcons)
+				_treeViewIcons.Add(treeViewIcon.Key, treeViewIcon.Value);
 			
 			_prefixes.AddRange(assignStyle.Prefixes);
 		}
