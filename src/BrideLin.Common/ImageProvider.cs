@@ -18,58 +18,58 @@ namespace BrideLin.Common
         {
             get { return instance; }
         }
-        public Image this[string s]
+        public Image this[string key]
         {
             set
             {
                 try
                 {
-                    _imgDict.Add(s, value);
+                    _imgDict.Add(key, value);
                 }
                 catch
                 {
-                    _imgDict[s] = value;
+                    _imgDict[key] = value;
                 }
             }
             get
             {
                 try
                 {
-                    return _imgDict[s];
+                    return _imgDict[key];
                 }
                 catch
                 {
-                    Debug.WriteLine("Error getting Image with Key: " + s);
+                    Debug.WriteLine("Error getting Image with Key: " + key);
                     return null;
                 }
             }
         }
 
-        public void AddImageList(ImageList im)
+        public void AddImageList(ImageList imageList)
         {
-            foreach (string key in im.Images.Keys)
+            foreach (string key in imageList.Images.Keys)
             {
                 try
                 {
-                    _imgDict.Add(key, im.Images[key]);
+                    _imgDict.Add(key, imageList.Images[key]);
                 }
                 catch
                 {
-                    _imgDict[key] = im.Images[key];
+                    _imgDict[key] = imageList.Images[key];
                 }
             }
         }
-        public void AddImageDict(Dictionary<string, Image> im)
+        public void AddImageDict(Dictionary<string, Image> images)
         {
-            foreach (string key in im.Keys)
+            foreach (string key in images.Keys)
             {
                 try
                 {
-                    _imgDict.Add(key, im[key]);
+                    _imgDict.Add(key, images[key]);
                 }
                 catch
                 {
-                    _imgDict[key] = im[key];
+                    _imgDict[key] = images[key];
                 }
             }
         }
