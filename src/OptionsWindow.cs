@@ -80,6 +80,8 @@ namespace BrideLin.eXircMini
                         new ListViewItemSelectionChangedEventArgs(item, item.Index, true));
                 }
             }
+
+            selectionChanged = false;
         }
 
         private void UxCancelButtonClick(object sender, EventArgs e)

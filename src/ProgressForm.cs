@@ -54,10 +54,10 @@ namespace BrideLin.eXircMini
             {
                 if (e.CloseReason == CloseReason.UserClosing)
                 {
+                    SetStatusText("Aborting...");
+
                     _userCloseRequest = true;
                     e.Cancel = true;
-
-                    SetStatusText("Aborting...");
                 }
             }
         }

@@ -98,7 +98,7 @@ namespace BrideLin.Common.Forms
     {
       _nodeText = nodeText;
       if (_newMessages > 0)
-        _treeNode.Text = nodeText + " [" + _newMessages.ToString() + "]";
+        _treeNode.Text = (_highlight ? "! " : "") + nodeText + " [" + _newMessages.ToString() + "]";
       else
         _treeNode.Text = nodeText;
     }

@@ -160,7 +160,7 @@ namespace BrideLin.Common.IRC
 
         public bool NickInChannel(Nick searchNick)
         {
-            return findNick( searchNick.Short ) != null;
+            return searchNick != null && findNick( searchNick.Short ) != null;
         }
 
         public bool NickInChannel(string shortNick)
@@ -274,7 +274,7 @@ namespace BrideLin.Common.IRC
 
             // Check for basic colors
             for (byte i = 0; i < 16; i++)
-                if (c == IrcColorToColor(i)) return i.ToString();
+                if (c.ToArgb() == IrcColorToColor(i).ToArgb()) return i.ToString();
 
             // nope, does not match
             return ircRgbColor;
@@ -288,7 +288,7 @@ namespace BrideLin.Common.IRC
         public static bool IsRgbCode(Color color)
         {
             for (byte i = 0; i < 16; i++)
-                if (color == IrcColorToColor(i))
+                if (color.ToArgb() == IrcColorToColor(i).ToArgb())
                     return false;
             return true;
         }
@@ -304,7 +304,7 @@ namespace BrideLin.Common.IRC
         public static string ColorToIrcColor(Color color, bool includeRgb)
         {
             for (byte i = 0; i < 16; i++)
-                if (color == IrcColorToColor(i))
+                if (color.ToArgb() == IrcColorToColor(i).ToArgb())
                     return i.ToString();
             
             // nope, does not match

@@ -304,6 +304,7 @@ namespace BrideLin.Common.IRC {
 				try {
 					if(_receiveBuffer.Length + recv > MAXBUFFER) {
 						fireError(IrcError.ReceiveBufferOverflow, (_receiveBuffer.Length + recv).ToString(), "", null, "");
+						_receiveBuffer = "";
 						return;
 					}
 
@@ -741,8 +742,10 @@ namespace BrideLin.Common.IRC {
 					isUnknownEvent = false;
 					fireWhoisReply(_messageTokens[2], "Channels", _messageTokens[3]);
 				} else if(_messageNumeric == Numerics.RPL_WHOISMODES) { // [username] has these user modes: o
+					isUnknownEvent = false;
 					fireWhoisReply(_messageTokens[2], "Modes", _messageTokens[3]);
 				} else if(_messageNumeric == Numerics.RPL_WHOISREALHOST) { // [username] is connecting from [host]
+					isUnknownEvent = false;
 					fireWhoisReply(_messageTokens[2], "Real host", _messageTokens[3]);
 				} else if(_messageNumeric == Numerics.ERR_NICKNAMEINUSE) { // Nickname is already in use
 					fireNickInUse(_messageTokens[2]);
@@ -759,8 +762,8 @@ namespace BrideLin.Common.IRC {
 					try {
 						int timezone = 0;
 						string timestr = _messageText.Substring(_messageText.Length - 6);
-						if(timestr.StartsWith("+", StringComparison.InvariantCultureIgnoreCase)) {
-							if(int.TryParse(timestr.Substring(1, 2), out timezone)) {
+						if(timestr.StartsWith("+", StringComparison.InvariantCultureIgnoreCase) || timestr.StartsWith("-", StringComparison.InvariantCultureIgnoreCase)) {
+							if(int.TryParse(timestr.Substring(0, 3), out timezone)) {
 								_serverTimeZoneOffset = timezone;
 								if(!_timeZoneReceived) {
 									_timeZoneReceived = true;
@@ -808,14 +811,14 @@ namespace BrideLin.Common.IRC {
 
             int resPos = 0, joinPos = 0;
             foreach(string str in strings) {
-                res[resPos] = res[resPos] + (joinPos > 0 ? separator : "") + str;
-                joinPos++;
                 if(joinPos == maxPerLine) {
                     joinPos = 0;
+                    if(resPos + 1 >= maxLines) break;
                     res.Add("");
                     resPos++;
-                    if(resPos > maxLines) break;
                 }
+                res[resPos] = res[resPos] + (joinPos > 0 ? separator : "") + str;
+                joinPos++;
             }
             return res.ToArray();
         }
@@ -925,7 +928,14 @@ namespace BrideLin.Common.IRC {
 			}
 
 			// Try to connect
-			if(_connectIp == null || _connectIp == IPAddress.None) return;
+			if(_connectIp == null || _connectIp == IPAddress.None) {
+				lock(_socketSync) {
+					_sock.Close();
+					_sock = null;
+				}
+				fireDisconnected(SocketError.HostNotFound, "Connect: no address for " + Servers[0].Address);
+				return;
+			}
 			IPEndPoint ep = new IPEndPoint(_connectIp, Servers[0].Port);
 			try {
 				fireConnectStateChanged(ConnectState.Connecting, _serverAddress + ":" + Servers[0].Port.ToString());
@@ -962,9 +972,9 @@ namespace BrideLin.Common.IRC {
 							while(_sock.Receive(_sockReceiveBuffer, 0, RECEIVEBUFFERSIZE, SocketFlags.None) > 0) ;
 							if(_sock.Connected) _sock.Disconnect(false);
 						} catch { }
-						// Finish sockets
-						_sock.Close();
 					}
+					// Finish sockets
+					if(_sock != null) _sock.Close();
 					// Reset state
 					_sock = null;
 				}
@@ -1052,7 +1062,7 @@ namespace BrideLin.Common.IRC {
 			raw = "PRIVMSG " + target + " :" + ((char)1) + "ACTION ";
 
 			// Length of message NOT including end delimiters and message
-			int prefixLength = raw.Length + 1;
+			int prefixLength = raw.Length;
 			raw = raw + message + ((char)1); // Append message and end delimiter to command
 
 			if(sizeExceededAction == SizeExceededActions.None) {

@@ -45,7 +45,7 @@ namespace BrideLin.Common.IRC {
 					sendbuff = Encoding.UTF8.GetBytes(rawMsg + '\n');
 					lock(_socketSync)
 						_sock.Send(sendbuff);
-					_charactersSent += sendbuff.Length + 1;
+					_charactersSent += sendbuff.Length;
 				} catch(SocketException exception) {
 					// If we're trying to send to a connection that has been shut down we're have the problem
 					// that regardless if we disconnect later in this function, the event may have processed

@@ -186,10 +186,10 @@ namespace BrideLin.Common.IRC {
 				_simulateSendEvent(this, new IrcMessageEventArgs(message));
 		}
 		protected virtual void fireConnectStateChanged(ConnectState connState, String param) {
+			_connectionState = connState;
 			if(_connectStateChangedEvent != null) {
 				_connectStateChangedEvent(this, new IrcConnectStateChangedEventArgs(connState, param));
 			}
-			_connectionState = connState;
 		}
 		protected virtual void fireError(IrcError ircError, String param, String message, Exception exception, String eventMessage) {
 			if(_errorEvent != null)

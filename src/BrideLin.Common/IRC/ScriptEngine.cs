@@ -217,7 +217,7 @@ namespace BrideLin.Common.IRC
           dict.Add("$nick", _egal.IrcSession.NickName);
           dict.Add("$msg", splittext[1]);
           _egal.IrcSession.SendMessage(splittext[0], splittext[1]);
-          _egal.AddStyleEvent(query.Window, new BrideLin.Common.Styles.StyleEvent(DateTime.Now, BrideLin.Common.Styles.Style.EventTypes.Text, dict), false, false);
+          _egal.AddStyleEvent(query.Window, new BrideLin.Common.Styles.StyleEvent(DateTime.Now, BrideLin.Common.Styles.Style.EventTypes.OwnText, dict), false, false);
         }
         foundcommand = true;
 

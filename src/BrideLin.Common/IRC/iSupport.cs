@@ -67,9 +67,9 @@ namespace BrideLin.Common.IRC
             "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz[]{}\\`_^|1234567890";
         private StringOptions _iSupportList = new StringOptions();
         private StringOptions _maxList = new StringOptions();
-        private string[] _modeTypeList = new string[4];
-        private string _modes;
-        private string _modePrefixes;
+        private string[] _modeTypeList = { "", "", "", "" };
+        private string _modes = "";
+        private string _modePrefixes = "";
         private StringCollection _offNickIndicators = new StringCollection();
 
         #endregion

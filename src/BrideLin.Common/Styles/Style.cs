@@ -336,6 +336,8 @@ namespace BrideLin.Common.Styles
 		{
 			_prefixes.Clear();
 			_events.Clear();
+			_treeViewIcons.Clear();
+			_toolbarIcons.Clear();
 			_guid = Guid.Empty;
 			_timestamp = "[$hours:$minutes:$seconds]";
 
@@ -343,7 +345,7 @@ namespace BrideLin.Common.Styles
 			_mainWindowFontColor = Color.FromKnownColor(KnownColor.ControlText);
 			_mainWindowBackgroundColor = Color.FromKnownColor(KnownColor.Control);
 			_pingGraphBackgroundColor = Color.FromKnownColor(KnownColor.Black);
-			_splitterColor = Color.FromArgb(0, 192, 128, 0);
+			_splitterColor = Color.FromArgb(192, 128, 0);
 
 			_chatWindowFont = new Font("Tahoma", 10.0F, FontStyle.Regular);
 			_chatWindowFontColor = Color.FromKnownColor(KnownColor.White);
@@ -351,7 +353,7 @@ namespace BrideLin.Common.Styles
 
 			_nickListFont = new Font("Fixedsys", 10.0F, FontStyle.Regular);
 			_nickListFontColor = Color.FromKnownColor(KnownColor.White);
-			_nickListBackgroundColor = Color.FromArgb(0, 128, 64, 0);
+			_nickListBackgroundColor = Color.FromArgb(128, 64, 0);
 			
 			_treeViewFont = new Font("Fixedsys", 9.0F, FontStyle.Regular);
 			_treeViewFontColor = Color.FromKnownColor(KnownColor.White);
@@ -359,7 +361,7 @@ namespace BrideLin.Common.Styles
 
 			_inputBoxFont = new Font("Tahoma", 10.0F, FontStyle.Regular);
 			_inputBoxFontColor = Color.FromKnownColor(KnownColor.White);
-			_inputBoxBackgroundColor = Color.FromArgb(0, 128, 64, 0);
+			_inputBoxBackgroundColor = Color.FromArgb(128, 64, 0);
 		}
 
 		public Color GetPrefixColor(char prefixChar, PrefixStates prefixState)
@@ -714,6 +716,8 @@ namespace BrideLin.Common.Styles
 			_inputBoxFontColor = assignStyle.InputBoxFontColor;
 			_inputBoxBackgroundColor = assignStyle.InputBoxBackgroundColor;
       		_mainWindowBackgroundColor = assignStyle.MainWindowBackgroundColor;
+			_mainWindowFont = assignStyle.MainWindowFont;
+			_mainWindowFontColor = assignStyle.MainWindowFontColor;
 
 			_nickListFont = assignStyle.NickListFont;
 			_nickListFontColor = assignStyle.NickListFontColor;
@@ -759,6 +763,8 @@ namespace BrideLin.Common.Styles
 			_newStyle.InputBoxFontColor = _inputBoxFontColor;
 			_newStyle.InputBoxBackgroundColor = _inputBoxBackgroundColor;
 			_newStyle.MainWindowBackgroundColor = _mainWindowBackgroundColor;
+			_newStyle.MainWindowFont = _mainWindowFont;
+			_newStyle.MainWindowFontColor = _mainWindowFontColor;
 
 			_newStyle.NickListFont = _nickListFont;
 			_newStyle.NickListFontColor = _nickListFontColor;
