@@ -26,7 +26,7 @@ namespace BrideLin.Common.Components
 				_leftPen = new Pen(_dividerColor, (float)_dividerThickness);
 
 				if (_dividerType == DividerType.Dotted)
-					_leftPen.DashStyle = DashStyle.Dash;
+					_leftPen.DashStyle = DashStyle.Dot;
 			}
 			else if (_dividerType == DividerType.GradientBoth)
 			{

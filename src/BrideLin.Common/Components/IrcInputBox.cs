@@ -246,7 +246,7 @@ namespace BrideLin.Common.Components
                     if (e.Modifiers.Equals(Keys.Control))
                     {
                         int currPos = SelectionStart;
-                        int jmp = Text.LastIndexOf(" ", currPos);
+                        int jmp = currPos > 0 ? Text.LastIndexOf(" ", currPos - 1) : -1;
                         if (jmp == -1)
                         {
                             jmp = 0;

@@ -15,7 +15,6 @@ namespace BrideLin.Common.Components
     {
         private ArrayList _colorlist;
         private Color _backgroundColor;
-        private Font _textFont;
 
         private String _ownNick;
 
@@ -89,7 +88,6 @@ namespace BrideLin.Common.Components
             _backgroundColor = Color.Black;
             BackColor = _backgroundColor;
 
-            _textFont = new Font("Tahoma", 10.0f, FontStyle.Regular, GraphicsUnit.Pixel);
             StyleManager.Instance.StyleChanged += new StyleManager.StyleChangedEventHandler(OnStyleChanged);
             if (StyleManager.Instance.IsStyleLoaded) OnStyleChanged(this);
         }
@@ -161,8 +159,8 @@ namespace BrideLin.Common.Components
             // Use default if empty
             if (nickcolor == Color.Empty) nickcolor = ForeColor;
 
-            e.Graphics.DrawString(Prefix + toDraw.Short, _textFont, 
-                new SolidBrush(nickcolor), e.Bounds, StringFormat.GenericDefault);
+            using (SolidBrush nickBrush = new SolidBrush(nickcolor))
+                e.Graphics.DrawString(Prefix + toDraw.Short, Font, nickBrush, e.Bounds, StringFormat.GenericDefault);
         }
 
         //Here the custom events are fired.

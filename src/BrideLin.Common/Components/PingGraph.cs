@@ -220,7 +220,8 @@ namespace BrideLin.Common.Components
         {
             Graphics g = e.Graphics;
 
-            g.FillRectangle(new SolidBrush(BackColor), ClientRectangle);
+            using (SolidBrush backBrush = new SolidBrush(BackColor))
+                g.FillRectangle(backBrush, ClientRectangle);
 
             Point _oldCoordinate = new Point(0, 0);
             Point _newCoordinate = new Point(0, 0);
@@ -246,6 +247,7 @@ namespace BrideLin.Common.Components
                     g.DrawLine(_tmpPen, _oldCoordinate, _newCoordinate);
                     _oldCoordinate = _newCoordinate;
                 }
+                _tmpPen.Dispose();
             }
 
             base.OnPaint(e);
@@ -258,6 +260,7 @@ namespace BrideLin.Common.Components
         protected override void OnResize(EventArgs e)
         {
             Invalidate();
+            base.OnResize(e);
         }
 
         /// <summary>
@@ -270,6 +273,7 @@ namespace BrideLin.Common.Components
             {
                 components.Dispose();
             }
+            StyleManager.Instance.StyleChanged -= new StyleManager.StyleChangedEventHandler(OnStyleChanged);
             base.Dispose(disposing);
         }
 

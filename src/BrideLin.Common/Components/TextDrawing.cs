@@ -17,6 +17,9 @@ namespace BrideLin.Common.Components
 			set 
 			{
 				_font = value;
+				_boldFont?.Dispose();
+				_underlinedFont?.Dispose();
+				_boldUnderlinedFont?.Dispose();
 				_boldFont = new Font(_font, FontStyle.Bold);
 				_underlinedFont = new Font(_font, FontStyle.Underline);
 				_boldUnderlinedFont = new Font(_font, FontStyle.Bold | FontStyle.Underline);
@@ -32,6 +35,7 @@ namespace BrideLin.Common.Components
 			{
 				_stringFormat = value;
 				ClearCache();
+				_fontHeight = 0;
 			}
 		}
 

@@ -499,6 +499,8 @@ namespace BrideLin.Common.Components {
             break;
         }
       }
+      g.Dispose();
+      BackGroundImageTemplate?.Dispose();
       BackGroundImageTemplate = RenderImage;
     }
 
@@ -541,7 +543,8 @@ namespace BrideLin.Common.Components {
       Stopwatch sw = new Stopwatch();
       sw.Start();
       if (DesignMode) {
-        e.Graphics.DrawString(Name, new Font("Arial", 24, FontStyle.Regular, GraphicsUnit.Pixel), Brushes.Black, new PointF(10, 10));
+        using (Font nameFont = new Font("Arial", 24, FontStyle.Regular, GraphicsUnit.Pixel))
+          e.Graphics.DrawString(Name, nameFont, Brushes.Black, new PointF(10, 10));
       } else {
         UpdateVisibleNodesPositions();
 
@@ -566,6 +569,7 @@ namespace BrideLin.Common.Components {
 
             e.Graphics.FillRectangle(grey, topRectangle);
             e.Graphics.FillRectangle(grey, bottomRectangle);
+            grey.Dispose();
 
             int mouseLocation = PointToClient(Cursor.Position).Y;
             eXircTreeNode locationNode = FindNodeAtPoint(mouseLocation);
@@ -589,6 +593,7 @@ namespace BrideLin.Common.Components {
                 insertLocation.Y = insertLocation.Y + insertLocation.Height / 4;
                 insertLocation.Height = insertLocation.Height * 2 / 4;
                 e.Graphics.FillRectangle(dropBrush, insertLocation);
+                dropBrush.Dispose();
               } else
                 Cursor = Cursors.No;
             } else
@@ -616,6 +621,7 @@ namespace BrideLin.Common.Components {
                 insertLocation.Y = insertLocation.Y + insertLocation.Height / 4;
                 insertLocation.Height = insertLocation.Height * 2 / 4;
                 e.Graphics.FillRectangle(dropBrush, insertLocation);
+                dropBrush.Dispose();
               } else
                 Cursor = Cursors.No;
             } else
@@ -627,6 +633,7 @@ namespace BrideLin.Common.Components {
       }
     }
     protected override void OnMouseMove(MouseEventArgs e) {
+      bool lockPaint = _lockPaint;
       _lockPaint = true;
       if (e.Button == MouseButtons.Left && _mouseTimer.ElapsedMilliseconds > _graceTime || Distance(_start, e.Location) > _graceDistance) {
         if (_mouseDownNode == FindNodeAtPoint(e.Y) || Distance(_start, e.Location) > _graceDistance) {
@@ -644,7 +651,7 @@ namespace BrideLin.Common.Components {
       }
       // This is to see where the mouse is on the Treeview so the positions can be readjusted
       CurrentYPos = e.Y;
-      _lockPaint = false;
+      _lockPaint = lockPaint;
       if (!ReturnTimer.Enabled) Invalidate();
     }
     public void ExternalMouseMoveInput(MouseEventArgs e) {
